@@ -1,0 +1,21 @@
+#define LOG_FLAG_ENABLED
+
+using UnityEngine;
+
+/// <summary>
+/// Passes progress through unchanged, with no easing.
+/// </summary>
+public class EaseAction : BaseAction
+{
+	// Core Variables
+	BaseAction innerAction;
+	public EaseAction()
+	{
+
+	}
+	
+	public override void Update(float time)
+	{
+		innerAction.Update(time);
+	}
+}

@@ -1,0 +1,6 @@
+namespace MD5Helper
+{
+	public class MD5CryptoServiceProvider : MD5
+	{
+	}
+}
