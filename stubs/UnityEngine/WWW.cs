@@ -1,0 +1,94 @@
+// Stand-in for UnityEngine.WWW and WWWForm (Unity engine): a real request, done when the constructor returns.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        private readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        private readonly List<Tuple<string, byte[], string, string>> files = new List<Tuple<string, byte[], string, string>>();
+
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+        {
+            files.Add(Tuple.Create(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
+        }
+
+        internal HttpContent Content()
+        {
+            if (files.Count == 0) return new FormUrlEncodedContent(fields);
+            var multipart = new MultipartFormDataContent();
+            foreach (var f in fields) multipart.Add(new StringContent(f.Value), f.Key);
+            foreach (var f in files)
+            {
+                var part = new ByteArrayContent(f.Item2);
+                part.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(f.Item4);
+                multipart.Add(part, f.Item1, f.Item3);
+            }
+            return multipart;
+        }
+    }
+
+    public class WWW : IDisposable
+    {
+        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+        private byte[] data = new byte[0];
+        private Texture2D tex;
+
+        public string url { get; private set; }
+        public string error { get; private set; }
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1f; } }
+        public byte[] bytes { get { return data; } }
+        public string text { get { return Encoding.UTF8.GetString(data); } }
+
+        public Texture2D texture
+        {
+            get
+            {
+                if (tex == null)
+                {
+                    tex = new Texture2D(8, 8);
+                    tex.LoadImage(data);
+                }
+                return tex;
+            }
+        }
+
+        public WWW(string url) : this(url, (WWWForm)null) { }
+
+        public WWW(string url, WWWForm form)
+        {
+            this.url = url;
+            try
+            {
+                if (url.StartsWith("file://"))
+                {
+                    data = File.ReadAllBytes(new Uri(url).LocalPath);
+                    return;
+                }
+                HttpResponseMessage response = form == null ? client.GetAsync(url).Result : client.PostAsync(url, form.Content()).Result;
+                data = response.Content.ReadAsByteArrayAsync().Result;
+                if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+            }
+            catch (Exception e)
+            {
+                error = (e.InnerException ?? e).Message;
+                data = new byte[0];
+            }
+        }
+
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+
+        public void Dispose() { }
+    }
+}
