@@ -26,6 +26,16 @@ namespace UnityEngine
         {
             Type found;
             if (types.TryGetValue(name, out found)) return found;
+            if (types.Count == 0)
+            {
+                // The game's own assembly is not loaded until one of its types is used: load what sits beside the program.
+                foreach (string dll in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                {
+                    string file = Path.GetFileNameWithoutExtension(dll);
+                    if (file.StartsWith("System") || file.StartsWith("Microsoft") || file.StartsWith("xunit") || file.StartsWith("testhost")) continue;
+                    try { Assembly.Load(new AssemblyName(file)); } catch (Exception) { }
+                }
+            }
             found = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
                 .FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t));
