@@ -19,6 +19,7 @@ public static class Program
         }
         string here = AppContext.BaseDirectory;
         Engine.Configure(Path.Combine(here, "Resources"), Path.Combine(here, "Scenes"), Path.GetFullPath(data), debugBuild);
+        StartServer(Path.Combine(here, "Resources"), Path.Combine(Path.GetFullPath(data), "server"));
         Engine.LoadScene(scene);
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -28,6 +29,21 @@ public static class Program
             if (!Run(line)) Console.WriteLine("Unknown command: " + line);
         }
         return 0;
+    }
+
+    /// <summary>Brings up the game's server stand-in on the address of the game's config, unless one already listens there.</summary>
+    private static void StartServer(string resources, string serverData)
+    {
+        string url = Backend.BackendServer.ReadConfigUrl(Path.Combine(resources, "VelviTix", "config.json"));
+        string shared = Path.Combine(resources, "SharedPlayerPrefs.bytes");
+        try
+        {
+            Backend.BackendServer.Start(url, serverData, File.Exists(shared) ? shared : null);
+        }
+        catch (IOException)
+        {
+            Console.WriteLine("A server already listens on " + url);
+        }
     }
 
     /// <summary>Runs one host command; false when it is not one.</summary>
