@@ -33,9 +33,11 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        /// <summary>Of the colliders that hold the point, the one with the lowest z, as in Unity.</summary>
         public static Collider2D OverlapPoint(Vector2 point)
         {
-            return Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && c.OverlapPoint(point));
+            return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && c.OverlapPoint(point))
+                .OrderBy(c => c.transform.position.z).FirstOrDefault();
         }
     }
 }
