@@ -140,6 +140,8 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
+    public class SpriteRenderer : Renderer { }
+
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
