@@ -122,9 +122,6 @@ public class ShopItem : MonoBehaviour
 		RemoveBillingEvents();
 		LoadingPopup.ClosePopup();
 
-		if (obj.PurchasedItem.Id == "UNLOCK_ALL")
-			ShopItemController.UnlockAll();
-
 		Purchase(true, obj.Receipt);
 	}
 
