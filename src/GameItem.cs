@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using Immobile;
 
 /// <summary>
 /// Shop entry for one power-up, keyed by ID, bought with the "icecreams" currency.

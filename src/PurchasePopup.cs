@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnibillSamples;
 
-using Prime31;
 
 /*
  * Main logic behind the In-app purchases

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using tk2dRuntime.TileMap;
 
 /// <summary>
 /// Tutorial overlay that slides in from above, loops a demo of the move selected by tutorialID (1

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
-using AssemblyCSharp;
 
 public class WorldCameraController : MonoBehaviour
 {

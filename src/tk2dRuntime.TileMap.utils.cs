@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using tk2dRuntime.TileMap;
 
 public class CellObject
 {

@@ -32,10 +32,15 @@ namespace UnityEngine
             public float startLifetime { get; set; }
             public float size { get; set; }
             public Color32 color { get; set; }
+            public float rotation { get; set; }
+            public float angularVelocity { get; set; }
+            public uint randomSeed { get; set; }
         }
 
         public float startLifetime = 1f;
         public float startSpeed = 1f;
+        public float playbackSpeed = 1f;
+        public uint randomSeed;
         public bool isPlaying { get; private set; }
 
         /// <summary>How many particles have been emitted so far.</summary>
@@ -44,6 +49,11 @@ namespace UnityEngine
         public void Emit(int count) { emitted += count; }
 
         public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { emitted++; }
+
+        public void Emit(Particle particle) { emitted++; }
+
+        /// <summary>Removes the live particles; none are simulated here, so only the count of emitted ones stays.</summary>
+        public void Clear() { }
 
         public void Play() { isPlaying = true; }
 

@@ -22,6 +22,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Invocation> invokes = new List<Invocation>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        private static readonly List<Action> answers = new List<Action>();
         private static readonly List<string> sceneNames = new List<string>();
         private static string pendingScene;
         private static AsyncOperation pendingOperation;
@@ -61,6 +62,7 @@ namespace UnityEngine
             destroys.Clear();
             invokes.Clear();
             coroutines.Clear();
+            answers.Clear();
             sceneNames.Clear();
             pendingScene = null;
             pendingOperation = null;
@@ -85,6 +87,9 @@ namespace UnityEngine
             Output.Add(line);
             Writer?.Invoke(line);
         }
+
+        /// <summary>Runs an answer of a stand-in service (billing) at the start of the next frame, as such answers come back later.</summary>
+        internal static void AnswerNextFrame(Action answer) { answers.Add(answer); }
 
         internal static void Register(GameObject go) { objects.Add(go); }
 
@@ -181,6 +186,9 @@ namespace UnityEngine
             FrameCount++;
             Time.Advance();
             Input.BeginFrame();
+            Action[] due = answers.ToArray();
+            answers.Clear();
+            foreach (Action answer in due) answer();
             foreach (Component c in components.ToArray())
             {
                 if (c.started || !Runs(c) || !(c is MonoBehaviour)) continue;

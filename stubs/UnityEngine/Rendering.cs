@@ -85,6 +85,9 @@ namespace UnityEngine
         }
 
         public void RecalculateNormals() { }
+
+        /// <summary>Reorders the mesh data for the GPU; nothing is drawn here, so the data stays as it is.</summary>
+        public void Optimize() { }
     }
 
     public class MeshFilter : Component
@@ -139,6 +142,8 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
+
+    public class SpriteRenderer : Renderer { }
 
     public class ScriptableObject : Object
     {

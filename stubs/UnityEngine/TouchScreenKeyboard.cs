@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public bool active { get { return !done; } set { if (!value) done = true; } }
 
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false)
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false)
         {
             current = new TouchScreenKeyboard { text = text };
             Engine.Write("Keyboard open");

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW and WWWForm (Unity engine): a real request, done when the constructor returns.
+// Stand-in for UnityEngine.WWW, WWWForm and AssetBundle (Unity engine): a real request, done when the constructor returns.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +62,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The texture without a readable copy of its pixels; the same texture here.</summary>
+        public Texture2D textureNonReadable { get { return texture; } }
+
+        /// <summary>The downloaded bytes as an asset bundle.</summary>
+        public AssetBundle assetBundle { get { return new AssetBundle { name = url }; } }
+
         public WWW(string url) : this(url, (WWWForm)null) { }
 
         public WWW(string url, WWWForm form)
@@ -90,5 +96,13 @@ namespace UnityEngine
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 
         public void Dispose() { }
+    }
+
+    /// <summary>Assets packed by the Unity editor; this stand-in cannot read them, and the scenes a bundle holds load by name from the scenes folder.</summary>
+    public class AssetBundle : Object
+    {
+        public Object[] LoadAllAssets() { return new Object[0]; }
+
+        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 }
