@@ -110,7 +110,7 @@ public class BoxCrab : BaseEnemy {
             // or a hazard.
             if ( data > 0
                 || ( data == 0 && dataBelow == 0 )
-            || IsSlope( data ) || IsSlope( dataBelow ) || level.CheckHazards( nextPos, GetRect() ) ) {
+            || CollidableNode.IsSlope( data ) || CollidableNode.IsSlope( dataBelow ) || level.CheckHazards( nextPos, GetRect() ) ) {
                 Turn();
             }
         } else if ( mState == EnemyState.TURN || mState == EnemyState.IDLE ) {

@@ -42,7 +42,7 @@ public class Bubble : BaseEnemy {
             byte data = level.GetData( xTile, yTile );
 
             // Tile value 80 is passed through; any other non-zero or slope tile pops the bubble.
-            if ( data != 80 && ( data > 0 || IsSlope( data ) ) ) {
+            if ( data != 80 && ( data > 0 || CollidableNode.IsSlope( data ) ) ) {
                 Debug.Log( "nextX: " + data );
                 Kill();
             }

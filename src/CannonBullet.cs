@@ -42,7 +42,7 @@ public class CannonBullet : BaseEnemy {
 
             byte data = level.GetData( xTile, yTile );
 
-            if ( data > 0 || IsSlope( data ) ) {
+            if ( data > 0 || CollidableNode.IsSlope( data ) ) {
                 Kill();
             }
         }

@@ -61,7 +61,7 @@ public class ContactSupport : MonoBehaviour
 		string url = VelviTix.GetBackendURL("/contact-support.php?device=" + WWW.EscapeURL(VelviTix.GetDeviceIDString()) + "&msg=" + WWW.EscapeURL(message));
 		Debug.Log("contact support: " + url);
 
-		VelviTix.Ptr().Request(url, null, (WWW www) =>
+		VelviTix.Ptr().Request(url, (WWWForm)null, (WWW www) =>
 			{
 				bool success = www.text == "ok";
 

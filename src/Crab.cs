@@ -66,7 +66,7 @@ public class Crab : BaseEnemy {
             // below.
             if ( data > 0
                 || ( data == 0 && dataBelow == 0 )
-                || IsSlope( data ) || IsSlope( dataBelow ) ) {
+                || CollidableNode.IsSlope( data ) || CollidableNode.IsSlope( dataBelow ) ) {
                 Turn();
             }
         } else {

@@ -54,7 +54,7 @@ public class LevelButton : MonoBehaviour {
 	}
 
 	// Use this for initialization
-	void Start () {
+	public void Start () {
 		// One purchase record per level, keyed by level number, so a level bought in the shop is
 		// recognised here.
 		inapp = new Inapp("PURCHASE_LEVEL"+levelNumber, false, "none");

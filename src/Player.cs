@@ -827,7 +827,7 @@ public class Player : CollidableNode       {
 		// Guards against restarting the goal jump while it is running.
 		if(mState != PlayerState.JUMPTOGOAL){
 			PlayerMask.shared.gameObject.SetActive(false);
-			goalPosition = goal.GetBasketPosition();
+			goalPosition = goal.GetBasketPosition(false);
 			goalWorldPosition = goal.GetBasketPosition(true);
 			// Reparenting comes before the distance below, which uses localPosition relative to
 			// the goal.

@@ -86,7 +86,7 @@ public class PortalMenu : MonoBehaviour
     void LoadSpecialLevels()
     {
         string url = VelviTix.GetBackendURL("/hp_special_levels/list.php");
-        VelviTix.Ptr().Request(url, null, (www) =>
+        VelviTix.Ptr().Request(url, (WWWForm)null, (www) =>
         {
             if (www.error != null)
             {

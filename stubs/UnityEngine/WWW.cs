@@ -71,7 +71,8 @@ namespace UnityEngine
             {
                 if (url.StartsWith("file://"))
                 {
-                    data = File.ReadAllBytes(new Uri(url).LocalPath);
+                    // As in Unity, extra slashes are allowed: "file:///" + "/abs/path" reads /abs/path.
+                    data = File.ReadAllBytes(new Uri("file:///" + url.Substring(7).TrimStart('/')).LocalPath);
                     return;
                 }
                 HttpResponseMessage response = form == null ? client.GetAsync(url).Result : client.PostAsync(url, form.Content()).Result;

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EnemyState {
+    IDLE,
+    WALK,
+    TURN,
+    DIE,
+}
