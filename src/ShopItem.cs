@@ -100,7 +100,6 @@ public class ShopItem : MonoBehaviour
 
 		Unibiller.onPurchaseCompleteEvent += Unibiller_onPurchaseCompleteEvent;
 		Unibiller.onPurchaseFailed += Unibiller_onPurchaseFailed;
-		Unibiller.onPurchaseCancelled += Unibiller_onPurchaseFailed;
 
 		PopupHelper.LoadingPurchase();
 		Unibiller.initiatePurchase(id);
@@ -137,6 +136,5 @@ public class ShopItem : MonoBehaviour
 	{
 		Unibiller.onPurchaseCompleteEvent -= Unibiller_onPurchaseCompleteEvent;
 		Unibiller.onPurchaseFailed -= Unibiller_onPurchaseFailed;
-		Unibiller.onPurchaseCancelled -= Unibiller_onPurchaseFailed;
 	}
 }

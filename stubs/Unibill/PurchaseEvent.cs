@@ -4,5 +4,7 @@ namespace Unibill
 	public class PurchaseEvent
 	{
 		public PurchasableItem PurchasedItem { get; private set; }
+
+		public string Receipt { get; private set; }
 	}
 }
