@@ -1,17 +1,47 @@
-// Test helper: a fresh engine with the host's scene setups and the game's resources, and a fresh data folder.
+// Test helper: a fresh engine with the host's scene setups and the game's resources, a fresh data folder, and the server stand-in.
 using System;
 using System.IO;
+using System.Reflection;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 
 public static class TestGame
 {
-    public static string Start(string scene = null)
+    private static WebApplication server;
+
+    public static string Here { get { return AppContext.BaseDirectory; } }
+
+    /// <summary>Resets the engine onto a new data folder (a new device) and loads the scene, if one is named.</summary>
+    public static string Start(string scene = null, string data = null)
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        string here = AppContext.BaseDirectory;
+        data = data ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Engine.Writer = null;
-        Engine.Configure(Path.Combine(here, "Resources"), Path.Combine(here, "Scenes"), data);
+        Engine.Configure(Path.Combine(Here, "Resources"), Path.Combine(Here, "Scenes"), data);
+        ForgetDestroyedSingletons();
         if (scene != null) Engine.LoadScene(scene);
         return data;
     }
+
+    /// <summary>Starts the game's server stand-in on the config's loopback address, once per test run.</summary>
+    public static void StartServer()
+    {
+        if (server != null) return;
+        string url = Backend.BackendServer.ReadConfigUrl(Path.Combine(Here, "Resources", "VelviTix", "config.json"));
+        string shared = Path.Combine(Here, "Resources", "SharedPlayerPrefs.bytes");
+        server = Backend.BackendServer.Start(url, Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N")), File.Exists(shared) ? shared : null);
+    }
+
+    /// <summary>The game keeps singletons in statics; after a reset they point at destroyed objects, as after a new start they would be empty.</summary>
+    private static void ForgetDestroyedSingletons()
+    {
+        foreach (Type type in typeof(DeltaTime).Assembly.GetTypes())
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly && f.GetValue(null) is UnityEngine.Object o && !o) f.SetValue(null, null);
+            }
+    }
+
+    public static bool Printed(string text) { return Engine.Output.Exists(l => l.Contains(text)); }
 }
