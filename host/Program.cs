@@ -28,6 +28,8 @@ public static class Program
             if (line.Length == 0 || line.StartsWith("#")) continue;
             if (!Run(line)) Console.WriteLine("Unknown command: " + line);
         }
+        // Unity writes the PlayerPrefs to disk when the player quits.
+        PlayerPrefs.Save();
         return 0;
     }
 

@@ -22,9 +22,9 @@ public class InternetConnectionChecker : MonoBehaviour
 
     public void TestConnection(Action<bool> callback = null)
     {
-        // The coroutine is started by name with an object array, so the array is spread into
-        // WebRequest's two parameters.
-        StartCoroutine("WebRequest", new object[] { "http://www.google.com", (Action<WWW>)((www) =>
+        // The coroutine is started from the iterator itself, since a start by name passes one
+        // argument and WebRequest takes two.
+        StartCoroutine(WebRequest("http://www.google.com", (Action<WWW>)((www) =>
             {
                 // Online only if the request had no error and a non-empty body.
                 if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
@@ -39,7 +39,7 @@ public class InternetConnectionChecker : MonoBehaviour
                 if(callback != null)
                     callback(HasInternet);
 
-            })});
+            })));
     }
 
     IEnumerator WebRequest(string url, Action<WWW> callback)

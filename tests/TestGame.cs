@@ -11,6 +11,9 @@ public static class TestGame
 
     public static string Here { get { return AppContext.BaseDirectory; } }
 
+    /// <summary>The server stand-in's data folder (gifts, campaigns, saves), once StartServer has run.</summary>
+    public static string ServerData { get; private set; }
+
     /// <summary>Resets the engine onto a new data folder (a new device) and loads the scene, if one is named.</summary>
     public static string Start(string scene = null, string data = null)
     {
@@ -22,13 +25,26 @@ public static class TestGame
         return data;
     }
 
+    /// <summary>Start on the data folder as a new process would: the login state and the save events that VelviTix and CloudPlayerPrefs keep in statics are empty.</summary>
+    public static string StartLoggedOut(string data = null)
+    {
+        data = Start(null, data);
+        VelviTix.IsLoggedIn = false;
+        VelviTix.IsLoggingIn = false;
+        CloudPlayerPrefs.useGoogleSave = false;
+        foreach (var e in new[] { (typeof(VelviTix), "OnLogin"), (typeof(CloudPlayerPrefs), "OnCloudLoad"), (typeof(CloudPlayerPrefs), "OnCloudSave") })
+            e.Item1.GetField(e.Item2, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        return data;
+    }
+
     /// <summary>Starts the game's server stand-in on the config's loopback address, once per test run.</summary>
     public static void StartServer()
     {
         if (server != null) return;
         string url = Backend.BackendServer.ReadConfigUrl(Path.Combine(Here, "Resources", "VelviTix", "config.json"));
         string shared = Path.Combine(Here, "Resources", "SharedPlayerPrefs.bytes");
-        server = Backend.BackendServer.Start(url, Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N")), File.Exists(shared) ? shared : null);
+        ServerData = Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N"));
+        server = Backend.BackendServer.Start(url, ServerData, File.Exists(shared) ? shared : null);
     }
 
     /// <summary>The game keeps singletons in statics; after a reset they point at destroyed objects, as after a new start they would be empty.</summary>
