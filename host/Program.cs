@@ -38,6 +38,8 @@ public static class Program
     {
         string url = Backend.BackendServer.ReadConfigUrl(Path.Combine(resources, "VelviTix", "config.json"));
         string shared = Path.Combine(resources, "SharedPlayerPrefs.bytes");
+        // The connection check of the game asks a public site; here it asks the server stand-in.
+        Engine.Hosts["www.google.com"] = url;
         try
         {
             Backend.BackendServer.Start(url, serverData, File.Exists(shared) ? shared : null);

@@ -28,19 +28,17 @@ public class RemoteSwitchTests
     }
 
     [Fact]
-    public void InternetConnectionCheckerReportsWhetherTheWebAnswers()
+    public void InternetConnectionCheckerReportsTheConnection()
     {
+        TestGame.StartServer();
         TestGame.Start();
-        WWW probe = new WWW("http://www.google.com");
-        bool online = string.IsNullOrEmpty(probe.error) && probe.text.Length > 0;
-
         InternetConnectionChecker checker = new GameObject("Checker").AddComponent<InternetConnectionChecker>();
         bool? answer = null;
         checker.TestConnection(hasInternet => answer = hasInternet);
         Engine.Frame(2);
 
         Assert.Same(checker, InternetConnectionChecker.Shared);
-        Assert.Equal(online, answer);
-        Assert.Equal(online, checker.HasInternet);
+        Assert.True(answer);
+        Assert.True(checker.HasInternet);
     }
 }

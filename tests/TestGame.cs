@@ -42,6 +42,7 @@ public static class TestGame
     {
         if (server != null) return;
         string url = Backend.BackendServer.ReadConfigUrl(Path.Combine(Here, "Resources", "VelviTix", "config.json"));
+        Engine.Hosts["www.google.com"] = url;
         string shared = Path.Combine(Here, "Resources", "SharedPlayerPrefs.bytes");
         ServerData = Path.Combine(Path.GetTempPath(), "game-tests", "server-" + Guid.NewGuid().ToString("N"));
         server = Backend.BackendServer.Start(url, ServerData, File.Exists(shared) ? shared : null);

@@ -42,6 +42,21 @@ namespace UnityEngine
         /// <summary>Where printed lines go; the console unless a caller sets it.</summary>
         public static Action<string> Writer = Console.WriteLine;
 
+        /// <summary>
+        /// Outside addresses that the game's code names, each pointed at a base URL on this machine (the host and the
+        /// tests point them at the server stand-in). Any other outside address is not reached: this machine has no network.
+        /// </summary>
+        public static readonly Dictionary<string, string> Hosts = new Dictionary<string, string>();
+
+        internal static string OnThisMachine(string url)
+        {
+            var uri = new Uri(url);
+            string mapped;
+            if (Hosts.TryGetValue(uri.Host, out mapped)) return mapped.TrimEnd('/') + uri.PathAndQuery;
+            if (!uri.IsLoopback) throw new System.Net.Http.HttpRequestException("Cannot reach " + uri.Host + ": only this machine is reachable");
+            return url;
+        }
+
         public static void Configure(string resourcesPath, string scenesPath, string dataPath, bool debugBuild = false)
         {
             ResourcesPath = resourcesPath;

@@ -81,6 +81,7 @@ namespace UnityEngine
                     data = File.ReadAllBytes(new Uri("file:///" + url.Substring(7).TrimStart('/')).LocalPath);
                     return;
                 }
+                url = Engine.OnThisMachine(url);
                 HttpResponseMessage response = form == null ? client.GetAsync(url).Result : client.PostAsync(url, form.Content()).Result;
                 data = response.Content.ReadAsByteArrayAsync().Result;
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
