@@ -1,5 +1,6 @@
 // Test helper: a fresh engine with the host's scene setups and the game's resources, a fresh data folder, and the server stand-in.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
@@ -44,4 +45,20 @@ public static class TestGame
     }
 
     public static bool Printed(string text) { return Engine.Output.Exists(l => l.Contains(text)); }
+
+    /// <summary>Runs the host as its own process (a fresh start of the game) on the scene and data folder, feeds it the commands, and returns what it printed.</summary>
+    public static string RunHost(string scene, string data, params string[] commands)
+    {
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+        foreach (string arg in new[] { Path.Combine(Here, "Host.dll"), scene, "--data", data }) info.ArgumentList.Add(arg);
+        using (Process host = Process.Start(info))
+        {
+            var error = host.StandardError.ReadToEndAsync();
+            foreach (string command in commands) host.StandardInput.WriteLine(command);
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output + error.Result;
+        }
+    }
 }

@@ -105,12 +105,14 @@ namespace UnityEngine
             return e.ValueKind == JsonValueKind.Object && e.TryGetProperty(name, out v) ? v.GetString() : null;
         }
 
+        /// <summary>In a component entry "type" names the component; a member itself called type is written "@type", as C# writes a verbatim name.</summary>
         private static void Fill(object target, JsonElement json, GameObject root, List<GameObject> sceneRoots)
         {
             foreach (JsonProperty p in json.EnumerateObject())
             {
-                if (p.Name == "type") continue;
-                if (!SetMember(target, p.Name, p.Value, root, sceneRoots))
+                if (p.Name == "type" && target is Component) continue;
+                string name = p.Name.StartsWith("@") ? p.Name.Substring(1) : p.Name;
+                if (!SetMember(target, name, p.Value, root, sceneRoots))
                     Debug.LogError(target.GetType().Name + " has no field " + p.Name);
             }
         }
