@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static bool isWebPlayer { get { return false; } }
 
-        public static bool isEditor { get { return false; } }
-
         public static int targetFrameRate { get; set; } = 60;
 
         public static string persistentDataPath { get { return Engine.DataPath; } }

@@ -12,8 +12,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
 
         /// <summary>The clip last started, for tests and dumps.</summary>
         public AudioClip lastPlayed { get; private set; }

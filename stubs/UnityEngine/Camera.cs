@@ -8,13 +8,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public bool orthographic = true;
         public float depth;
-        public Color backgroundColor = Color.black;
-
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-
-        public int pixelWidth { get { return Screen.width; } }
-
-        public int pixelHeight { get { return Screen.height; } }
 
         public static Camera main
         {
@@ -38,11 +32,6 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float unit = orthographicSize / (Screen.height / 2f);
             return new Vector3(local.x / unit + Screen.width / 2f, local.y / unit + Screen.height / 2f, local.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 p)
-        {
-            return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
         }
 
         public Vector3 WorldToViewportPoint(Vector3 p)

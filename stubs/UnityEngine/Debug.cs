@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static void Log(object message, Object context) { Log(message); }
 
-        public static void LogWarning(object message) { Print(LogType.Warning, "Warning: " + message); }
-
         public static void LogError(object message) { Print(LogType.Error, "Error: " + message); }
 
         public static void LogError(object message, Object context) { LogError(message); }

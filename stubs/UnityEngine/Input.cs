@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
 
-        public static bool multiTouchEnabled { get; set; }
-
         internal static void Reset()
         {
             held = wasHeld = down = up = false;

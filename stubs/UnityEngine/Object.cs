@@ -55,8 +55,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, Time.time + t);
         }
 
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -33,8 +33,6 @@ namespace UnityEngine
             height = (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23];
             return true;
         }
-
-        public void Apply() { }
     }
 
     public class Material : Object
@@ -56,8 +54,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color value) { if (propertyName == "_Color") color = value; }
-
-        public Color GetColor(string propertyName) { return color; }
     }
 
     public class Mesh : Object
@@ -84,8 +80,6 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void RecalculateNormals() { }
-
         /// <summary>Reorders the mesh data for the GPU; nothing is drawn here, so the data stays as it is.</summary>
         public void Optimize() { }
     }
@@ -105,8 +99,6 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_Enabled = true;
         public Material sharedMaterial;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         public bool enabled
         {
@@ -119,8 +111,6 @@ namespace UnityEngine
             get { return sharedMaterial ?? (sharedMaterial = new Material()); }
             set { sharedMaterial = value; }
         }
-
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
         /// <summary>From the mesh of the object when it has one, else a unit box scaled by the transform.</summary>
         public virtual Bounds bounds

@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static int frameCount { get { return Engine.FrameCount; } }
 
         public static float timeScale
         {

@@ -43,7 +43,5 @@ namespace UnityEngine
         public static void LoadAchievements(Action<IAchievement[]> callback) { callback?.Invoke(new IAchievement[0]); }
 
         public static void ShowAchievementsUI() { }
-
-        public static void ShowLeaderboardUI() { }
     }
 }
