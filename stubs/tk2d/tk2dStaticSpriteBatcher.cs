@@ -14,13 +14,11 @@ public class tk2dBatchedSprite
 public class tk2dStaticSpriteBatcher : MonoBehaviour
 {
 	[Flags]
-	public enum Flags { None = 0, GenerateCollider = 1, FlattenDepth = 2, SortToCamera = 4 }
+	public enum Flags { None = 0, GenerateCollider = 1 }
 
 	public tk2dBatchedSprite[] batchedSprites = new tk2dBatchedSprite[0];
 	[SerializeField] private Flags flags = Flags.GenerateCollider;
 	[SerializeField] private int builtCount = -1;
-
-	public bool CheckFlag(Flags mask) { return (flags & mask) != 0; }
 
 	public void SetFlag(Flags mask, bool value) { flags = value ? flags | mask : flags & ~mask; }
 
