@@ -1,5 +1,4 @@
 // Stand-in for Unity's coroutine types (Unity engine): Coroutine, YieldInstruction, WaitForSeconds, AsyncOperation.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -26,17 +25,15 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        internal Func<bool> doneWhen = () => true;
+        internal bool done = true;
         internal float progressValue = 1f;
 
-        public bool isDone { get { return doneWhen(); } }
+        public bool isDone { get { return done; } }
 
         public float progress { get { return isDone ? 1f : progressValue; } }
 
         public bool allowSceneActivation { get; set; } = true;
 
         public int priority { get; set; }
-
-        internal System.Action onLoad = () => { };
     }
 }

@@ -177,13 +177,9 @@ namespace UnityEngine
 
         internal static AsyncOperation RequestSceneAsync(string name)
         {
-            var op = new AsyncOperation { progressValue = 0.9f };
-            bool loaded = false;
-            op.doneWhen = () => loaded;
+            var op = new AsyncOperation { progressValue = 0.9f, done = false };
             pendingScene = name;
             pendingOperation = op;
-            Action load = () => { loaded = true; };
-            op.onLoad = load;
             return op;
         }
 
@@ -234,7 +230,7 @@ namespace UnityEngine
                 pendingScene = null;
                 pendingOperation = null;
                 LoadScene(scene);
-                op?.onLoad();
+                if (op != null) op.done = true;
             }
         }
 

@@ -42,9 +42,14 @@ namespace UnityEngine
             return types[name] = found;
         }
 
+        private static JsonDocument Parse(string file)
+        {
+            return JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
+        }
+
         internal static GameObject LoadPrefab(string file)
         {
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+            using (JsonDocument doc = Parse(file))
             {
                 var pending = new List<Pending>();
                 GameObject root = Build(doc.RootElement, null, true, pending, null);
@@ -55,7 +60,7 @@ namespace UnityEngine
 
         internal static void BuildScene(string file)
         {
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+            using (JsonDocument doc = Parse(file))
             {
                 var pending = new List<Pending>();
                 var roots = new List<GameObject>();
