@@ -71,6 +71,14 @@ public static class Program
             case "drag":
                 Engine.Drag(F(n[0]), F(n[1]), F(n[2]), F(n[3]));
                 return true;
+            case "touch":
+                var at = new Vector2[n.Length / 2];
+                for (int i = 0; i < at.Length; i++) at[i] = new Vector2(F(n[2 * i]), F(n[2 * i + 1]));
+                Engine.Touch(at);
+                return true;
+            case "release":
+                Engine.Release();
+                return true;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 return true;

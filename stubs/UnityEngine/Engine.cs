@@ -378,6 +378,21 @@ namespace UnityEngine
 
         public static void SetButton(bool down) { Input.held = down; }
 
+        /// <summary>Holds the fingers at these screen pixels (moving those already held); finger 0 drives the mouse.</summary>
+        public static void Touch(params Vector2[] at)
+        {
+            Input.fingers = at;
+            SetMouse(at[0].x, at[0].y);
+            SetButton(true);
+        }
+
+        /// <summary>Lifts every held finger.</summary>
+        public static void Release()
+        {
+            Input.fingers = new Vector2[0];
+            SetButton(false);
+        }
+
         public static void Tap(float x, float y)
         {
             SetMouse(x, y);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (Unity engine): mouse, one touch mirroring it, keys and the scroll axis, set by the host.
+// Stand-in for UnityEngine.Input (Unity engine): mouse, one touch mirroring it or several held fingers, keys and the scroll axis, set by the host.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +32,8 @@ namespace UnityEngine
         internal static float scroll, scrollNow;
         private static Vector3 lastPosition;
         private static Touch[] touchList = new Touch[0];
+        internal static Vector2[] fingers = new Vector2[0];
+        private static Vector2[] lastFingers = new Vector2[0];
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -45,6 +47,7 @@ namespace UnityEngine
             scroll = scrollNow = 0;
             mousePosition = lastPosition = Vector3.zero;
             touchList = new Touch[0];
+            fingers = lastFingers = new Vector2[0];
         }
 
         internal static void BeginFrame()
@@ -58,7 +61,18 @@ namespace UnityEngine
             scrollNow = scroll;
             scroll = 0;
             Vector2 delta = down ? Vector2.zero : (Vector2)(mousePosition - lastPosition);
-            if (held || up)
+            if (fingers.Length > 0 || lastFingers.Length > 0)
+            {
+                touchList = new Touch[System.Math.Max(fingers.Length, lastFingers.Length)];
+                for (int i = 0; i < touchList.Length; i++)
+                {
+                    bool began = i >= lastFingers.Length, ended = i >= fingers.Length;
+                    Vector2 at = ended ? lastFingers[i] : fingers[i], moved = began || ended ? Vector2.zero : at - lastFingers[i];
+                    TouchPhase phase = began ? TouchPhase.Began : ended ? TouchPhase.Ended : moved.sqrMagnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
+                    touchList[i] = new Touch { fingerId = i, position = at, deltaPosition = moved, phase = phase, tapCount = 1 };
+                }
+            }
+            else if (held || up)
             {
                 TouchPhase phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : delta.sqrMagnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
                 touchList = new[] { new Touch { fingerId = 0, position = mousePosition, deltaPosition = delta, phase = phase, tapCount = 1 } };
@@ -75,6 +89,7 @@ namespace UnityEngine
             keysBefore.Clear();
             keysBefore.UnionWith(keysHeld);
             lastPosition = mousePosition;
+            lastFingers = fingers;
         }
 
         public static bool GetMouseButton(int button) { return button == 0 && held; }
