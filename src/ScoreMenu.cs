@@ -347,7 +347,7 @@ public class ScoreMenu : MonoBehaviour {
 
     public void PurchasePopup()
     {
-        GameObject popup = Resources.Load<GameObject>("Prefabs/PurchasePopup");
+        GameObject popup = Resources.Load<GameObject>("Prefabs/Popups/ShopPopup");
         GameObject _pop = UnityEngine.Object.Instantiate<GameObject>(popup);
         Popup pop = _pop.GetComponent<Popup>();
         pop.cam = this.GetComponent<Camera>();
