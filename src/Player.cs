@@ -113,6 +113,7 @@ public class Player : CollidableNode       {
 		Icecream.UpdateUILabel();
 
 		Key.SessionCollected = false;
+		Key.Secured = false;
 
 		penguinAnimator.Play ("idleAnim");
 

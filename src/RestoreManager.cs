@@ -253,8 +253,7 @@ public class RestoreManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Destroys the queued pickups and drops the saved records, but destroyCount is not reset, so a
-    /// second call walks the same already-destroyed entries again.
+    /// Destroys the queued pickups and drops the saved records.
     /// </summary>
     public void ClearCollectables()
     {
@@ -263,6 +262,7 @@ public class RestoreManager : MonoBehaviour {
             collectables.Remove(destroyList[i]);
             Destroy(destroyList[i]);
         }
+        destroyCount = 0;
         savedCount = 0;
     }
 

@@ -200,11 +200,16 @@ namespace UnityEngine
             Action[] due = answers.ToArray();
             answers.Clear();
             foreach (Action answer in due) answer();
-            foreach (Component c in components.ToArray())
+            // Objects that a Start creates start in the same frame, before any Update, as in Unity.
+            for (bool more = true; more; )
             {
-                if (c.started || !Runs(c) || !(c is MonoBehaviour)) continue;
-                c.started = true;
-                Messages.Send(c, "Start", null);
+                more = false;
+                foreach (Component c in components.ToArray())
+                {
+                    if (c.started || !Runs(c) || !(c is MonoBehaviour)) continue;
+                    c.started = more = true;
+                    Messages.Send(c, "Start", null);
+                }
             }
             foreach (Component c in components.ToArray())
                 if (c.started && Runs(c)) CallIfPresent(c, "Update");
