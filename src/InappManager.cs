@@ -96,7 +96,7 @@ public class InappManager
         //try to get the special offer items as well and just add them to the list
         for (int i = 1000, j = 1100; i < j; i++)
         {
-            Inapp inapp = new Inapp("SPECIAL_" + i, false, string.Empty);
+            Inapp inapp = new Inapp("SPECIAL" + i, false, string.Empty);
             if (inapp.IsBought())
                 m_inapps.Add(inapp);
         }

@@ -227,7 +227,6 @@ public class SpecialLevelImporter : MonoBehaviour
 			
 			
 			
-			newFilePath = newFilePath.Trim(System.IO.Path.GetInvalidFileNameChars());
 			newFilePath = newFilePath.Trim(System.IO.Path.GetInvalidPathChars());
 			
 			

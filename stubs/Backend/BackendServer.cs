@@ -74,6 +74,7 @@ namespace Backend
 			app.Map("/crosspromo/image.php", (RequestDelegate)(ctx => AdImage(ctx, store)));
 			app.Map("/hp_special_levels/list.php", (RequestDelegate)(ctx => SpecialLevels(ctx, store)));
 			app.Map("/hp_special_levels/picture.php", (RequestDelegate)(ctx => SpecialPicture(ctx, store)));
+			app.Map("/hp_special_levels/levels/special{level:int}.txt", (RequestDelegate)(ctx => SpecialLevelFile(ctx, store)));
 			app.Map("/contact-support.php", (RequestDelegate)(ctx => ContactSupport(ctx, store)));
 
 			app.StartAsync().GetAwaiter().GetResult();
@@ -247,6 +248,18 @@ namespace Backend
 			}
 			string path = Path.Combine(dir, "picture.png");
 			return Bytes(ctx, "image/png", File.Exists(path) ? File.ReadAllBytes(path) : Png.Solid(16, 9, level));
+		}
+
+		// Special level file: the level's files packed in one archive; 404 for an unknown level.
+		static Task SpecialLevelFile(HttpContext ctx, BackendStore store)
+		{
+			byte[] archive = store.PackSpecialLevel(int.Parse((string)ctx.Request.RouteValues["level"], CultureInfo.InvariantCulture));
+			if (archive == null)
+			{
+				ctx.Response.StatusCode = 404;
+				return Task.CompletedTask;
+			}
+			return Bytes(ctx, "application/octet-stream", archive);
 		}
 
 		// Support message (GET ?device=&msg=): kept in support.txt; the answer is the plain text "ok".

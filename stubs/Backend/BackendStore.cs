@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -14,8 +15,9 @@ namespace Backend
 	/// players.json (ids handed out), saves/&lt;player&gt;.save (cloud saves; negative ids are the shared
 	/// stores), highscores.json, gifts/&lt;player&gt;.json (handed out once at the next login),
 	/// crosspromo/campaigns.json (ads) with optional crosspromo/&lt;campaign&gt;_&lt;image&gt;.png and the
-	/// log crosspromo/clicks.txt, special_levels/&lt;id&gt;/level.json with optional picture.png,
-	/// support.txt (contact-support messages).
+	/// log crosspromo/clicks.txt, special_levels/&lt;id&gt;/level.json with optional picture.png and the
+	/// level's files (the sample levels shipped beside the program are copied in when there is no
+	/// special_levels folder), support.txt (contact-support messages).
 	/// </summary>
 	public class BackendStore
 	{
@@ -72,6 +74,16 @@ namespace Backend
 			DataDir = Path.GetFullPath(dataDir);
 			this.sharedFile = sharedFile;
 			Directory.CreateDirectory(DataDir);
+			string samples = Path.Combine(AppContext.BaseDirectory, "SampleLevels");
+			if (!Directory.Exists(PathOf("special_levels")) && Directory.Exists(samples))
+			{
+				foreach (string file in Directory.GetFiles(samples, "*", SearchOption.AllDirectories))
+				{
+					string copy = PathOf("special_levels", Path.GetRelativePath(samples, file));
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy);
+				}
+			}
 		}
 
 		string PathOf(params string[] parts)
@@ -264,6 +276,36 @@ namespace Backend
 		public string SpecialLevelDir(int number)
 		{
 			return PathOf("special_levels", number.ToString(CultureInfo.InvariantCulture));
+		}
+
+		/// <summary>
+		/// The level's files except level.json and picture.png, packed as the game's SpecialLevelImporter
+		/// unpacks them: per file a 1 byte name length, the name in UTF-16, a 4 byte content length, the
+		/// content. Null for an unknown level.
+		/// </summary>
+		public byte[] PackSpecialLevel(int number)
+		{
+			string dir = SpecialLevelDir(number);
+			if (!File.Exists(Path.Combine(dir, "level.json")))
+			{
+				return null;
+			}
+			MemoryStream archive = new MemoryStream();
+			foreach (string file in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
+			{
+				string name = Path.GetFileName(file);
+				if (name == "level.json" || name == "picture.png")
+				{
+					continue;
+				}
+				byte[] nameBytes = Encoding.Unicode.GetBytes(name);
+				byte[] content = File.ReadAllBytes(file);
+				archive.WriteByte((byte)nameBytes.Length);
+				archive.Write(nameBytes, 0, nameBytes.Length);
+				archive.Write(BitConverter.GetBytes(content.Length), 0, 4);
+				archive.Write(content, 0, content.Length);
+			}
+			return archive.ToArray();
 		}
 
 		public void LogSupport(string device, string message)

@@ -1,0 +1,166 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J34: the portal, the special levels of the server stand-in in PortalMenu (tests/Scenes/portalTest.json holds the map's portal alone).</summary>
+public class PortalTests
+{
+	private static void Tap(string name)
+	{
+		Assert.True(Engine.TapObject(name), name + " is not on screen");
+	}
+
+	/// <summary>PortalMenu with the list of levels loaded.</summary>
+	private static void OpenMenu()
+	{
+		Engine.LoadScene("PortalMenu");
+		Engine.Frame(3);
+	}
+
+	private static Transform Item(int level)
+	{
+		return Object.FindObjectsOfType<PortalMenuItem>().Single(i => i.idLabel.text == "Special " + (level - 999)).transform;
+	}
+
+	private static bool Shown(int level, string part)
+	{
+		return Item(level).Find(part).gameObject.activeSelf;
+	}
+
+	/// <summary>The scene was asked for: loaded, or reported as having no setup.</summary>
+	private static bool Requested(string scene)
+	{
+		return TestGame.Printed("Loaded scene " + scene) || TestGame.Printed("Scene '" + scene + "' couldn't be loaded");
+	}
+
+	private static string LevelPath(string data, int level)
+	{
+		return Path.Combine(data, "SpecialLevels", "special" + level + ".xml");
+	}
+
+	/// <summary>A level file as if downloaded before.</summary>
+	private static void WriteLevel(string data, int level)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(LevelPath(data, level)));
+		File.WriteAllText(LevelPath(data, level), "<special_level/>");
+	}
+
+	/// <summary>Play on the first bought level: one frame after the tap its file and version are stored, then special is asked for.</summary>
+	private static void PlayDownloads(string data, int level, int version)
+	{
+		OpenMenu();
+		Tap("Play");
+		Engine.Frame();
+		Assert.True(File.Exists(LevelPath(data, level) + ".compressed"));
+		Assert.Equal(version, CloudPlayerPrefs.Ptr().GetInt("special" + level + "version", 0));
+		Engine.Frame(2);
+		Assert.True(Requested("special"));
+	}
+
+	[Fact]
+	public void J34_PortalListsBuysAndDownloadsSpecialLevels()
+	{
+		TestGame.StartServer();
+		string data = TestGame.Start("portalTest");
+		Engine.Frame();
+		Assert.False(Object.FindObjectOfType<Portal>().portalRoot.activeSelf);
+		LevelManager.UnlockLevel(21);
+		LevelManager.SetRating(1000, 2);
+
+		OpenMenu();
+		Assert.Equal("2/6", GameObject.Find("Stars").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("levelStar2", Item(1000).Find("Star").GetComponent<tk2dSprite>().spriteName);
+		Tap("Buy");
+		Assert.True(Shown(1000, "Play"));
+		Assert.True(Shown(1001, "Buy"));
+		Assert.Equal(480, CloudPlayerPrefs.Ptr().GetInt("icecreams", 0));
+
+		Tap("UnlockAll");
+		Engine.Frame(3);
+		Assert.NotNull(GameObject.Find("PurchaseFailed(Clone)"));
+		Tap("OkButton");
+		Tap("Back");
+		Assert.True(Requested("WorldMap"));
+		Engine.LoadScene("portalTest");
+		Engine.Frame();
+		Assert.Equal("2/6", GameObject.Find("Stars").GetComponent<tk2dTextMesh>().text);
+
+		PlayDownloads(data, 1000, 1);
+	}
+
+	[Fact]
+	public void ListComesFromTheCacheWhenTheServerIsDownAndOffersOnlyDownloadedLevels()
+	{
+		TestGame.StartServer();
+		string data = TestGame.Start();
+		CloudPlayerPrefs.Ptr().SetInt("inapp_SPECIAL1000", 1);
+		CloudPlayerPrefs.Ptr().SetInt("inapp_SPECIAL1001", 1);
+		WriteLevel(data, 1000);
+		OpenMenu();
+
+		VelviTix.baseURL = "http://127.0.0.1:1";
+		try
+		{
+			OpenMenu();
+		}
+		finally
+		{
+			VelviTix.baseURL = string.Empty;
+		}
+		Assert.True(Shown(1000, "Play"));
+		Assert.True(Shown(1001, "Offline"));
+		Assert.False(Shown(1001, "Play"));
+	}
+
+	[Fact]
+	public void PurchaseIsRefusedWithoutEnoughIceCreams()
+	{
+		TestGame.StartServer();
+		TestGame.Start();
+		CloudPlayerPrefs.Ptr().SetInt("icecreams", 10);
+		OpenMenu();
+		Tap("Buy");
+
+		Assert.NotNull(GameObject.Find("NoIcecreamPopup(Clone)"));
+		Assert.Equal(10, CloudPlayerPrefs.Ptr().GetInt("icecreams", 0));
+		Assert.False(Shown(1000, "Play"));
+	}
+
+	[Fact]
+	public void NewerVersionOfADownloadedLevelIsDownloadedAgain()
+	{
+		TestGame.StartServer();
+		string data = TestGame.Start();
+		CloudPlayerPrefs.Ptr().SetInt("inapp_SPECIAL1001", 1);
+		CloudPlayerPrefs.Ptr().SetInt("special1001version", 1);
+		WriteLevel(data, 1001);
+		PlayDownloads(data, 1001, 2);
+	}
+
+	[Fact]
+	public void ArchiveFromTheServerIsUnpackedAsPacked()
+	{
+		TestGame.StartServer();
+		string data = TestGame.Start();
+		string level = Path.Combine(TestGame.ServerData, "special_levels", "1999");
+		string[] files = { "special1999.xml", "special1999.xml.ground", "special1999.xml.foreground", "level.json", "picture.png" };
+		Directory.CreateDirectory(level);
+		foreach (string file in files) File.WriteAllText(Path.Combine(level, file), file == "level.json" ? "{}" : "content of " + file);
+		try
+		{
+			VelviTix.Ptr();
+			WWW www = new WWW(VelviTix.GetBackendURL("/hp_special_levels/levels/special1999.txt"));
+			Directory.CreateDirectory(Path.Combine(data, "SpecialLevels"));
+			File.WriteAllBytes(LevelPath(data, 1999) + ".compressed", www.bytes);
+		}
+		finally
+		{
+			Directory.Delete(level, true);
+		}
+		SpecialLevelImporter.Decompress(LevelPath(data, 1999) + ".compressed");
+
+		Assert.Equal(files.Take(3).OrderBy(f => f), Directory.GetFiles(Path.Combine(data, "SpecialLevels"), "special*").Select(Path.GetFileName).OrderBy(f => f));
+		foreach (string file in files.Take(3)) Assert.Equal("content of " + file, File.ReadAllText(Path.Combine(data, "SpecialLevels", file)));
+	}
+}
