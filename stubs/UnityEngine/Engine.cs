@@ -484,7 +484,7 @@ namespace UnityEngine
             {
                 if (c.destroyed) continue;
                 string info = c.DumpInfo();
-                string part = c.GetType().Name + (c is Behaviour b && !b.enabled ? " (off)" : "");
+                string part = c.GetType().Name + (c is Behaviour b && !b.enabled || c is Renderer r && !r.enabled ? " (off)" : "");
                 parts.Add(info == null ? part : part + " " + info);
             }
             if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts)).Append("]");
