@@ -60,7 +60,7 @@ public class TitleTests
 		StartTitle();
 		Tap("Play");
 		Engine.RunSeconds(0.5f);
-		Assert.True(TestGame.Printed("Scene 'intro1' couldn't be loaded"));
+		Assert.Equal("intro1", Engine.CurrentScene);
 		Assert.Equal(0, CloudPlayerPrefs.Ptr().GetInt("show_intro", 1));
 
 		Engine.LoadScene("mainmenu");
@@ -184,6 +184,40 @@ public class TitleTests
 		Engine.Frame(2);
 		Tap("Facebook");
 		Assert.True(TestGame.Printed("OpenURL https://www.facebook.com/samplestudio"));
+	}
+
+	/// <summary>Holds three fingers on the title for five seconds, then types the message on the keyboard that opens.</summary>
+	private static void SendToSupport(string message)
+	{
+		Engine.Touch(new Vector2(100, 600), new Vector2(200, 600), new Vector2(300, 600));
+		Engine.RunSeconds(5.5f);
+		Engine.Release();
+		Engine.Type(message);
+		Engine.Frame(2);
+	}
+
+	[Fact]
+	public void J37_ThreeFingersHeldFiveSecondsSendAMessageToSupportAndShowTheThanks()
+	{
+		StartTitle();
+		string message = "The game froze " + Guid.NewGuid();
+		SendToSupport(message);
+
+		Assert.Contains("\t" + message + "\n", File.ReadAllText(Path.Combine(TestGame.ServerData, "support.txt")));
+		Assert.NotNull(GameObject.Find("ContactSupportSuccess(Clone)"));
+		Tap("OkButton");
+		Engine.Frame(2);
+		Assert.Null(GameObject.Find("ContactSupportSuccess(Clone)"));
+	}
+
+	[Fact]
+	public void EmptySupportMessageShowsTheFailure()
+	{
+		StartTitle();
+		SendToSupport("");
+
+		Assert.NotNull(GameObject.Find("ContactSupportFailure(Clone)"));
+		Assert.Null(GameObject.Find("ContactSupportSuccess(Clone)"));
 	}
 
 	[Fact]
