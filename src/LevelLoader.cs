@@ -4,11 +4,7 @@ using System;
 
 // contains logic for loading a level XML file and instantiating all the objects in the file into the scene
 public static class LevelLoader {
-	/// <summary>
-	/// Set while loading the level; START faces right (1), START2 faces left (-1).
-	/// </summary>
 	public static Vector3 startPosition = Vector3.zero;
-	public static int startDirection = 1;
 	
 	public static void LoadLevel(string path){
 		Level level = Level.Ptr;
@@ -100,11 +96,12 @@ public static class LevelLoader {
 							switch ((ObjectTile)objectType)
 							{
 							case ObjectTile.START:
-								startDirection = 1;
+								// START faces right (1), START2 left (-1); the player takes its facing from the RestoreManager.
+								rm.startDirection = 1;
 								rm.SetRestorePosition(new Vector3(positionX*0.5f, positionY*0.5f, layerDepth-1.2f));
 								break;
 							case ObjectTile.START2:
-								startDirection = -1;
+								rm.startDirection = -1;
 								rm.SetRestorePosition(new Vector3(positionX*0.5f, positionY*0.5f, layerDepth-1.2f));
 								break;
 							case ObjectTile.GOAL:
