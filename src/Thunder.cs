@@ -37,9 +37,7 @@ public class Thunder : MonoBehaviour {
 			sprite.color = color;
 			if (timer>showLightningTime){
 				state = ThunderState.CHARGE;
-				// This sets the flash length, not lightningTime, so later waits reuse the first
-				// random delay.
-				showLightningTime = Random.Range(0.5f,10);
+				lightningTime = Random.Range(0.5f,10);
 				GetComponent<Renderer>().enabled = false;
 				
 			}
