@@ -22,6 +22,8 @@ public static class TestGame
         Engine.Writer = null;
         Engine.Configure(Path.Combine(Here, "Resources"), Path.Combine(Here, "Scenes"), data);
         ForgetDestroyedSingletons();
+        // A reset drops billing's pending answer, which would leave the game waiting for it.
+        typeof(Initializer).GetField("unibillInitializing", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         if (scene != null) Engine.LoadScene(scene);
         return data;
     }
