@@ -5,8 +5,8 @@ public static class DailyBonus
 	private static int bonusDay = 0;
 
 	/// <summary>
-	/// Returns true when at least one calendar day has passed since the last claim. Only bonusDay
-	/// is set here; nothing is stored until SaveBonus runs.
+	/// Returns true, and raises OnBonusGiven with the day, when at least one calendar day has passed
+	/// since the last claim. Only bonusDay is set here; nothing is stored until SaveBonus runs.
 	/// </summary>
 	public static bool Check() {
 		int prev = CloudPlayerPrefs.Ptr().GetInt("dailybonus", 1);
@@ -36,6 +36,8 @@ public static class DailyBonus
 			}
 
 			bonusDay = prev;
+
+			if(OnBonusGiven != null) OnBonusGiven(bonusDay);
 
 			return true;
 		}

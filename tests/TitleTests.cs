@@ -67,7 +67,7 @@ public class TitleTests
 		Engine.RunSeconds(2.5f);
 		Tap("Play");
 		Engine.RunSeconds(0.5f);
-		Assert.True(TestGame.Printed("Scene 'WorldMap' couldn't be loaded"));
+		Assert.Equal("WorldMap", Engine.CurrentScene);
 	}
 
 	[Fact]

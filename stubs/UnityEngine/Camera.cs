@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Camera (Unity engine): orthographic screen/world conversions, Camera.main.
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine
@@ -39,5 +40,8 @@ namespace UnityEngine
             Vector3 s = WorldToScreenPoint(p);
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
+
+        /// <summary>The dump shows what the camera looks at: its size and where it is.</summary>
+        internal override string DumpInfo() { return string.Format(CultureInfo.InvariantCulture, "size {0:0.##} at {1}", orthographicSize, transform.position); }
     }
 }
