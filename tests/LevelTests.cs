@@ -1,28 +1,34 @@
-using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Playing the sample special levels in the scene special: jobs J23-J27 and the rules they rest on.</summary>
 public class LevelTests
 {
-	/// <summary>Level 1000 runs from x 2 over ice creams, power-ups, key and souvenir to its checkpoint (x 16), a wall (x 20), the speed power-up, the gate and the goal.</summary>
+	/// <summary>Level 1000 runs from x 2 over ice creams, power-ups, key and souvenir to its checkpoint (x 16), a wall (x 20), the speed power-up, the gate and the goal;
+	/// level 1001 has a checkpoint (x 5), an ice cream, spikes (x 10), a walrus and a cannon.</summary>
 	private const int Run = 1000, Walker = 1001;
 
-	/// <summary>Puts a sample level where the portal downloads it, names it as the portal does, and loads the scene.</summary>
+	/// <summary>Buys the sample level in the portal with ice creams and plays it: the portal downloads it and loads the scene special.</summary>
 	private static void Play(int id)
 	{
 		TestGame.StartServer();
-		string data = TestGame.Start();
-		string dir = Path.Combine(data, "SpecialLevels");
-		Directory.CreateDirectory(dir);
-		foreach (string file in Directory.GetFiles(Path.Combine(TestGame.Here, "../../../../stubs/Backend/SampleLevels", id.ToString())))
-			File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-		LevelManager.currentLevel = id;
+		TestGame.Start("PortalMenu");
 		// Popups of earlier tests were never closed; a new start has none, and an open one stops the penguin's jumps.
 		Popup.count = 0;
-		CloudPlayerPrefs.Ptr().SetString("special_levelname", "special" + id);
-		Engine.LoadScene("special");
 		Engine.Frame(3);
+		PortalMenuItem item = Object.FindObjectsOfType<PortalMenuItem>().Single(i => i.idLabel.text == "Special " + (id - 999));
+		Tap(item.buyButton);
+		Tap(item.playButton);
+		for (int i = 0; i < 10 && Engine.CurrentScene != "special"; i++) Engine.Frame();
+		Assert.Equal("special", Engine.CurrentScene);
+		Engine.Frame(3);
+	}
+
+	private static void Tap(GameObject button)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(button.GetComponent<Collider2D>().bounds.center);
+		Engine.Tap(p.x, p.y);
 	}
 
 	/// <summary>Holds a finger on the screen for some frames: a high jump.</summary>
@@ -53,6 +59,7 @@ public class LevelTests
 		Assert.Equal("theme1Music", SoundManager.Ptr().musicSource.clip.name);
 		Assert.True(SoundManager.Ptr().musicSource.isPlaying);
 		Assert.NotNull(GameObject.Find("Theme1BG(Clone)"));
+		Assert.NotNull(GameObject.Find("SpecialLevelImporter/Snow"));
 		Assert.Equal(16, GameObject.Find("Ground").GetComponent<MeshFilter>().mesh.vertices.Length);
 
 		Play(Walker);
