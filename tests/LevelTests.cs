@@ -10,7 +10,7 @@ public class LevelTests
 	private const int Run = 1000, Walker = 1001;
 
 	/// <summary>Buys the sample level in the portal with ice creams and plays it: the portal downloads it and loads the scene special.</summary>
-	private static void Play(int id)
+	internal static void Play(int id)
 	{
 		TestGame.StartServer();
 		TestGame.Start("PortalMenu");
