@@ -238,7 +238,7 @@ public class AchievementManager : MonoBehaviour
 				break;
 			case "ALL_KEYS":
 				bool keysCollected = true;
-				for(int i = 1; i < count; i++)
+				for(int i = 1; i <= count; i++)
 				{
 					if(!LevelManager.IsKeyCollected(i))
 					{
@@ -246,7 +246,7 @@ public class AchievementManager : MonoBehaviour
 						break;
 					}
 				}
-				for(int i = 1; i < bonusCount; i++)
+				for(int i = 1; i <= bonusCount; i++)
 				{
 					// Bonus levels use multiples of 100 as their ids: bonus 1 is level 100, bonus
 					// 2 is 200.

@@ -37,7 +37,7 @@ public class PurchasePopup : MonoBehaviour
         icecreamNote.SetActive(false);
 
         // The like offer is shown until the player has liked.
-        if (CloudPlayerPrefs.Ptr().GetInt("facebookLiked", 0) == 0)
+        if (CloudPlayerPrefs.Ptr().GetInt("facebook_popup_liked", 0) == 0)
         {
             GameObject item = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/ShopItems/LikeUs"));
             item.transform.parent = scrollRoot;
