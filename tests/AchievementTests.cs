@@ -5,14 +5,55 @@ using Xunit;
 public class AchievementTests
 {
 	[Fact]
-	public void J22_TrophyRoomDragsShowsCompletedSouvenirsAndPointsAndGoesBack()
+	public void J20_BuyingTheFirstSkinEarnsAnAchievementWhoseBannerSlidesInOnTheHUD()
 	{
-		TestGame.StartServer();
-		TestGame.Start();
+		ShopTests.StartMap();
+		ShopTests.Tap("Shop");
+		ShopTests.Tap("GirlButton");
+		Engine.RunSeconds(1.3f);
+
+		Assert.Equal(1, CloudPlayerPrefs.Ptr().GetInt("ach_BUY_COSMETIC_ITEM", 0));
+		Assert.True(TestGame.Printed("GA event Achievements:Complete:BUY_COSMETIC_ITEM"));
+		AchievementBanner banner = Object.FindObjectOfType<AchievementBanner>();
+		Camera hud = GameObject.Find("HUDCamera").GetComponent<Camera>();
+		Assert.Same(hud.transform, banner.transform.parent);
+		Assert.Equal(hud.orthographicSize - 0.15f, banner.transform.localPosition.y, 1);
+		Assert.Equal("Dressed Up", banner.header.text);
+
+		Engine.RunSeconds(2f);
+		Assert.False(banner.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J21_AchievementListShowsEveryRowAndThePointsScrollsAndCloses()
+	{
+		ShopTests.StartMap();
+		AchievementManager.Ptr().GetAchievement("WATCH_CREDITS").Complete(false);
+		ShopTests.Tap("Achievements");
+		Engine.Frame();
+
+		AchievementMenu menu = Object.FindObjectOfType<AchievementMenu>();
+		Assert.Equal(AchievementManager.Ptr().GetAchievements().Count, menu.Items.childCount);
+		Assert.Equal(AchievementManager.Ptr().GetAchievement("WATCH_CREDITS").points + "/680", menu.PointsLabel.text);
+
+		Engine.Drag(640, 200, 640, 500);
+		Engine.RunSeconds(1f);
+		Assert.True(menu.moveBase.localPosition.y > 2f);
+
+		ShopTests.Tap("Back");
+		Assert.False(menu);
+		Assert.True(GameObject.Find("HUDCamera").GetComponent<WorldMapHUDManager>().icecreamBase.activeSelf);
+	}
+
+	[Fact]
+	public void J22_TrophyRoomFromTheMapDragsShowsCompletedSouvenirsAndPointsAndGoesBack()
+	{
+		ShopTests.StartMap();
 		MyAchievement souvenir = AchievementManager.Ptr().GetAchievement("SOUVENIER_143");
 		souvenir.Complete(false);
-		Engine.LoadScene("trophy_room");
-		Engine.Frame(2);
+		ShopTests.Tap("TrophyRoom");
+		Engine.RunSeconds(0.5f);
+		Assert.Equal("trophy_room", Engine.CurrentScene);
 
 		Assert.NotNull(GameObject.Find("Souvenier143"));
 		Assert.Null(GameObject.Find("Souvenier140"));
@@ -22,9 +63,9 @@ public class AchievementTests
 		Engine.RunSeconds(1f);
 		Assert.True(Camera.main.transform.position.x > 3f);
 
-		Assert.True(Engine.TapObject("Back"));
+		ShopTests.Tap("Back");
 		Engine.RunSeconds(0.5f);
-		Assert.True(TestGame.Printed("Scene 'WorldMap' couldn't be loaded"));
+		Assert.Equal("WorldMap", Engine.CurrentScene);
 	}
 
 	[Fact]

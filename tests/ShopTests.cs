@@ -11,6 +11,93 @@ public class ShopTests
 		typeof(InappManager).GetField("ptr", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
+	/// <summary>The world map on a new device.</summary>
+	public static void StartMap()
+	{
+		WorldMapTests.StartMap(p => ForgetCatalogue());
+	}
+
+	public static void Tap(string name)
+	{
+		Assert.True(Engine.TapObject(name), name + " is not on screen");
+	}
+
+	private static int Icecreams() { return CloudPlayerPrefs.Ptr().GetInt("icecreams", 500); }
+
+	[Fact]
+	public void J17_ShopDragsToASkinBuysItEquipsItOnTheMapAndRefusesWithTooFewIcecreams()
+	{
+		StartMap();
+		Tap("Shop");
+		Shop shop = Object.FindObjectOfType<Shop>();
+		Vector3 carousel = GameObject.Find("HUDCamera").GetComponent<Camera>().WorldToScreenPoint(shop.shopCollider.bounds.center);
+		Engine.Drag(carousel.x, carousel.y, carousel.x - 274, carousel.y);
+		Engine.RunSeconds(2f);
+		Assert.Equal("girl_penguin", Shop.selected.id);
+		Assert.Equal(-shop.itemDistance, shop.moveBase.localPosition.x, 1);
+
+		Tap("GirlButton");
+		Assert.Equal(200, Icecreams());
+		Assert.Equal(1, CloudPlayerPrefs.Ptr().GetInt("inapp_girl_penguin", 0));
+		Tap("GirlButton");
+		Assert.Equal("girl_penguin", CloudPlayerPrefs.Ptr().GetString("equipped_iap", ""));
+
+		Tap("KnightButton");
+		Engine.Frame();
+		Assert.NotNull(GameObject.Find("NoIcecreamPopup(Clone)"));
+		Assert.Equal(0, CloudPlayerPrefs.Ptr().GetInt("inapp_knight_penguin", 0));
+		Tap("OkButton");
+
+		Tap("Back");
+		Assert.Null(GameObject.Find("Shop(Clone)"));
+		Assert.Equal("pink_pose", GameObject.Find("Penguin").GetComponent<tk2dSprite>().spriteName);
+	}
+
+	[Fact]
+	public void J18_IcecreamShopListsItsEntriesFailsToChargeRealMoneyRestoresAndCloses()
+	{
+		StartMap();
+		Tap("AddIcecreams");
+		Engine.Frame();
+		foreach (string entry in new[] { "LikeUs", "Video", "Icecreams", "FullGame", "Donate" })
+			Assert.NotNull(GameObject.Find(entry + "(Clone)"));
+
+		Tap("BuyIcecreams");
+		Engine.Frame(3);
+		Assert.NotNull(GameObject.Find("PurchaseFailed(Clone)"));
+		Assert.Null(GameObject.Find("LoadingPurchase(Clone)"));
+		Assert.Equal(0, CloudPlayerPrefs.Ptr().GetInt("inapp_icecreams_1000", 0));
+		Tap("OkButton");
+
+		Tap("Restore");
+		Engine.Frame(3);
+		Assert.False(LevelManager.IsFullGame());
+
+		Tap("Close");
+		Assert.False(PurchasePopup.IsOpen());
+		Assert.Equal(500, Icecreams());
+	}
+
+	[Fact]
+	public void TheLikeOfferGivesItsIcecreamsOnceAndIsGoneAfterwards()
+	{
+		StartMap();
+		Tap("AddIcecreams");
+		Engine.Frame();
+		Tap("LikeYes");
+		Engine.RunSeconds(1f);
+		Assert.Equal(600, Icecreams());
+		Assert.Null(GameObject.Find("LikeUs(Clone)"));
+		Tap("OkButton");
+		Tap("Close");
+
+		Tap("AddIcecreams");
+		Engine.Frame();
+		Assert.NotNull(GameObject.Find("Video(Clone)"));
+		Assert.Null(GameObject.Find("LikeUs(Clone)"));
+		Assert.Equal(600, Icecreams());
+	}
+
 	[Fact]
 	public void J19_RateYesOpensTheStorePageFlagsAndGives100Icecreams()
 	{

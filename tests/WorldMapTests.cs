@@ -7,7 +7,7 @@ using Xunit;
 public class WorldMapTests
 {
 	/// <summary>A new device whose save gets the given values, then the map.</summary>
-	private static string StartMap(Action<CloudPlayerPrefs> save = null)
+	internal static string StartMap(Action<CloudPlayerPrefs> save = null)
 	{
 		TestGame.StartServer();
 		string data = TestGame.Start();
