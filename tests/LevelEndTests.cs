@@ -210,6 +210,8 @@ public class LevelEndTests
 
 		Engine.RunSeconds(5f);
 		Assert.Equal("6", GameObject.Find("BalloonBase/Icecreams/Count").GetComponent<TMPro.TextMeshPro>().text);
+		Tap("Icecreams");
+		Assert.NotNull(GameObject.Find("ShopPopup(Clone)"));
 		Tap("Continue");
 		Assert.True(Asked("PortalMenu"));
 	}
