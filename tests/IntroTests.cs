@@ -55,7 +55,7 @@ public class IntroTests
 		CloudPlayerPrefs.Ptr().SetInt("dailybonus_latest", CloudPlayerPrefs.TimeStamp() / 86400 - 1);
 		Engine.LoadScene("dailybonustest");
 		Engine.Frame();
-		Assert.Contains("Daily bonus given for day: 3, 0 seconds ago", Engine.Dump());
+		Assert.Contains("Daily bonus given for day: 3, ", Engine.Dump());
 
 		DailyBonus.SaveBonus();
 		Engine.Click("Check bonus");

@@ -70,6 +70,8 @@ namespace UnityEngine
         /// <summary>Clears every object and the engine's state, then reads PlayerPrefs back from the data folder.</summary>
         public static void Reset()
         {
+            // The old game ends as a player that quits: each object still there gets its OnDestroy.
+            foreach (GameObject go in Roots) DestroyNow(go);
             foreach (GameObject go in objects) go.destroyed = true;
             foreach (Component c in components) c.destroyed = true;
             objects.Clear();
