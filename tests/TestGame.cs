@@ -24,6 +24,8 @@ public static class TestGame
         ForgetDestroyedSingletons();
         // A reset drops billing's pending answer, which would leave the game waiting for it.
         typeof(Initializer).GetField("unibillInitializing", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        // A level left in mid-run keeps its ice creams for the map's count-up; a new process has none.
+        Icecream.SessionIcecreams = 0;
         if (scene != null) Engine.LoadScene(scene);
         return data;
     }

@@ -43,9 +43,9 @@ public class WorldMapTests
 	[Fact]
 	public void J9_EnterShowsLabelsCountsUpIcecreamsChecksAchievementsGivesTheSpecialRewardAtTheLastLevel()
 	{
-		Icecream.SessionIcecreams = 30;
 		StartMap(p =>
 		{
+			Icecream.SessionIcecreams = 30;
 			for (int i = 1; i <= 17; i++) LevelManager.SetRating(i, 3);
 			p.SetInt("icecreams", 530);
 			p.SetInt("previousPlayedLevel", 28);
