@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and TextAsset (Unity engine): prefabs and text assets from the resources folder, blank art.
+// Stand-in for UnityEngine.Resources and TextAsset (Unity engine): prefabs, text assets and ScriptableObject assets from the resources folder, blank art.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,8 +50,8 @@ namespace UnityEngine
             string key = path + "#" + type.Name;
             if (!cache.TryGetValue(key, out asset))
             {
-                // Art that the project does not ship (materials, textures, clips, sprite collections): a blank placeholder.
-                asset = (Object)Activator.CreateInstance(type, true);
+                // A ScriptableObject asset from <path>.asset.json; art that the project does not ship (materials, textures, clips, sprite collections): a blank placeholder.
+                asset = File.Exists(file + ".asset.json") ? Serializer.LoadAsset(file + ".asset.json", type) : (Object)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
                 cache[key] = asset;
             }

@@ -58,24 +58,54 @@ namespace UnityEngine
             }
         }
 
-        internal static void BuildScene(string file)
+        /// <summary>A ScriptableObject asset: one JSON object of its field values.</summary>
+        internal static Object LoadAsset(string file, Type type)
         {
             using (JsonDocument doc = Parse(file))
             {
-                var pending = new List<Pending>();
-                var roots = new List<GameObject>();
-                Engine.BeginBuild();
-                try
+                var asset = (Object)Activator.CreateInstance(type, true);
+                Fill(asset, doc.RootElement, null, null);
+                return asset;
+            }
+        }
+
+        internal static void BuildScene(string file)
+        {
+            var docs = new List<JsonDocument>();
+            var pending = new List<Pending>();
+            var roots = new List<GameObject>();
+            Engine.BeginBuild();
+            try
+            {
+                AddRoots(file, docs, pending, roots);
+                foreach (Pending p in pending) Fill(p.target, p.json, p.root, roots);
+            }
+            finally
+            {
+                Engine.EndBuild();
+                foreach (JsonDocument doc in docs) doc.Dispose();
+            }
+            foreach (GameObject root in roots) Engine.Awaken(root);
+        }
+
+        /// <summary>An entry { "scene": NAME } builds that setup's objects in its place (a test scene adds to a host scene); an entry with "parent": "ROOT[/CHILD]" is built under that object.</summary>
+        private static void AddRoots(string file, List<JsonDocument> docs, List<Pending> pending, List<GameObject> roots)
+        {
+            JsonDocument doc = Parse(file);
+            docs.Add(doc);
+            foreach (JsonElement node in doc.RootElement.EnumerateArray())
+            {
+                string scene = Str(node, "scene"), parent = Str(node, "parent");
+                if (scene != null)
                 {
-                    foreach (JsonElement node in doc.RootElement.EnumerateArray())
-                        roots.Add(Build(node, null, false, pending, null));
-                    foreach (Pending p in pending) Fill(p.target, p.json, p.root, roots);
+                    AddRoots(Path.Combine(Path.GetDirectoryName(file), scene + ".json"), docs, pending, roots);
+                    continue;
                 }
-                finally
-                {
-                    Engine.EndBuild();
-                }
-                foreach (GameObject root in roots) Engine.Awaken(root);
+                string[] parts = parent == null ? null : parent.Split(new[] { '/' }, 2);
+                Transform under = parts == null ? null : roots.First(r => r.name == parts[0]).transform;
+                if (parts != null && parts.Length > 1) under = under.Find(parts[1]);
+                GameObject go = Build(node, under, false, pending, null);
+                if (under == null) roots.Add(go);
             }
         }
 
