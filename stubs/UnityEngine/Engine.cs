@@ -200,11 +200,16 @@ namespace UnityEngine
             Action[] due = answers.ToArray();
             answers.Clear();
             foreach (Action answer in due) answer();
-            foreach (Component c in components.ToArray())
+            // Objects that a Start creates start in the same frame, before any Update, as in Unity.
+            for (bool more = true; more; )
             {
-                if (c.started || !Runs(c) || !(c is MonoBehaviour)) continue;
-                c.started = true;
-                Messages.Send(c, "Start", null);
+                more = false;
+                foreach (Component c in components.ToArray())
+                {
+                    if (c.started || !Runs(c) || !(c is MonoBehaviour)) continue;
+                    c.started = more = true;
+                    Messages.Send(c, "Start", null);
+                }
             }
             foreach (Component c in components.ToArray())
                 if (c.started && Runs(c)) CallIfPresent(c, "Update");
@@ -484,7 +489,7 @@ namespace UnityEngine
             {
                 if (c.destroyed) continue;
                 string info = c.DumpInfo();
-                string part = c.GetType().Name + (c is Behaviour b && !b.enabled ? " (off)" : "");
+                string part = c.GetType().Name + (c is Behaviour b && !b.enabled || c is Renderer r && !r.enabled ? " (off)" : "");
                 parts.Add(info == null ? part : part + " " + info);
             }
             if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts)).Append("]");
