@@ -31,11 +31,13 @@ public class MeshUnserializer : MonoBehaviour
 		int count = int.Parse(lines[0], CultureInfo.InvariantCulture);
 		Vector3[] vertices = new Vector3[count];
 		Vector2[] uv = new Vector2[count];
+		Color[] colors = new Color[count];
 		for (int i = 0; i < count; i++)
 		{
 			string[] v = lines[1 + i].Split(space, StringSplitOptions.RemoveEmptyEntries);
 			vertices[i] = new Vector3(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture));
 			uv[i] = new Vector2(float.Parse(v[3], CultureInfo.InvariantCulture), float.Parse(v[4], CultureInfo.InvariantCulture));
+			colors[i] = Color.white;
 		}
 
 		int[] triangles = new int[(lines.Length - 1 - count) * 3];
@@ -50,6 +52,8 @@ public class MeshUnserializer : MonoBehaviour
 		Mesh mesh = new Mesh();
 		mesh.vertices = vertices;
 		mesh.uv = uv;
+		// White vertex colours, whose alpha the x-ray power-up lowers (GameItem).
+		mesh.colors = colors;
 		mesh.triangles = triangles;
 		mesh.RecalculateBounds();
 

@@ -88,7 +88,11 @@ namespace UnityEngine
             foreach (GameObject root in roots) Engine.Awaken(root);
         }
 
-        /// <summary>An entry { "scene": NAME } builds that setup's objects in its place (a test scene adds to a host scene); an entry with "parent": "ROOT[/CHILD]" is built under that object.</summary>
+        /// <summary>
+        /// An entry { "scene": NAME } builds that setup's objects in its place (a test scene adds to a host scene); an entry with
+        /// "parent": "ROOT[/CHILD]" is built under that object; an entry with "extend": true sets more fields of the components of
+        /// the root already built under its name (what a scene's editor wires, such as a list of the level's objects).
+        /// </summary>
         private static void AddRoots(string file, List<JsonDocument> docs, List<Pending> pending, List<GameObject> roots)
         {
             JsonDocument doc = Parse(file);
@@ -99,6 +103,13 @@ namespace UnityEngine
                 if (scene != null)
                 {
                     AddRoots(Path.Combine(Path.GetDirectoryName(file), scene + ".json"), docs, pending, roots);
+                    continue;
+                }
+                if (node.TryGetProperty("extend", out _))
+                {
+                    GameObject built = roots.First(r => r.name == Str(node, "name"));
+                    foreach (JsonElement c in node.GetProperty("components").EnumerateArray())
+                        pending.Add(new Pending { target = built.GetComponent(FindType(Str(c, "type"))), json = c, root = built });
                     continue;
                 }
                 string[] parts = parent == null ? null : parent.Split(new[] { '/' }, 2);
