@@ -88,6 +88,9 @@ public static class Program
             case "type":
                 Engine.Type(rest);
                 return true;
+            case "load":
+                Engine.LoadScene(rest);
+                return true;
             case "dump":
                 Console.Write(Engine.Dump(rest.Length > 0 ? rest : null));
                 return true;
