@@ -3,8 +3,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The in-level power-up shop (J31), the tutorial overlay (J32) and the boss chase (J33), each placed in the scene special by its test scene (tests/Scenes).</summary>
-public class LevelExtrasTests
+public class LevelExtrasTests : System.IDisposable
 {
+	/// <summary>Leaves no ice creams of the level behind: a map started next would count them up first.</summary>
+	public void Dispose() { Icecream.SessionIcecreams = 0; }
+
 	/// <summary>Puts a sample level where the portal downloads it, names it as the portal does, and loads the test scene.</summary>
 	private static void Play(string scene, int id)
 	{
@@ -14,8 +17,6 @@ public class LevelExtrasTests
 		foreach (string file in Directory.GetFiles(Path.Combine(TestGame.Here, "../../../../stubs/Backend/SampleLevels", id.ToString())))
 			File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
 		LevelManager.currentLevel = id;
-		// Popups of earlier tests were never closed; a new start has none.
-		Popup.count = 0;
 		CloudPlayerPrefs.Ptr().SetString("special_levelname", "special" + id);
 		Engine.LoadScene(scene);
 		Engine.Frame(3);
@@ -42,7 +43,7 @@ public class LevelExtrasTests
 		Assert.True(Player.Invincibility && Player.DoubleJump);
 		Assert.True(Shop("Godmode/Purchased") && Shop("Xray/Purchased"));
 		Assert.False(Shown("BuyGodmode"));
-		Assert.All(GameObject.Find("foreground").GetComponent<MeshFilter>().mesh.colors, c => Assert.Equal(0.4f, c.a));
+		Assert.Equal(new[] { 0.4f, 0.4f, 0.4f, 0.4f }, System.Array.ConvertAll(GameObject.Find("foreground").GetComponent<MeshFilter>().mesh.colors, c => c.a));
 
 		Assert.True(Engine.TapObject("InfoDoubleJump"));
 		Assert.Equal("Double jump: jump again in the air", Shop("Info/InfoText").GetComponent<TMPro.TextMeshPro>().text);
@@ -111,6 +112,9 @@ public class LevelExtrasTests
 	public void EscapeClosesTheTutorialBeforeItsCloseButtonShows()
 	{
 		Play("tutorial", 1000);
+		Engine.PressKey(KeyCode.Escape);
+		// The HUD's pause menu hears the same Escape: the run starts once it is closed.
+		Assert.True(DeltaTime.IsPaused() && Shown("HUDCamera/LeftAnchor"));
 		Engine.PressKey(KeyCode.Escape);
 		Engine.Frame(30);
 		Assert.False(Shown("Tutorial"));
