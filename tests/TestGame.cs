@@ -24,9 +24,6 @@ public static class TestGame
         ForgetDestroyedSingletons();
         // A reset drops billing's pending answer, which would leave the game waiting for it.
         typeof(Initializer).GetField("unibillInitializing", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        // A new start is not paused and has no popups; an earlier test may have ended with the game paused or a popup open.
-        DeltaTime.Resume();
-        Popup.count = 0;
         if (scene != null) Engine.LoadScene(scene);
         return data;
     }
