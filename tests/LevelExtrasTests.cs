@@ -3,11 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The in-level power-up shop (J31), the tutorial overlay (J32) and the boss chase (J33), each placed in the scene special by its test scene (tests/Scenes).</summary>
-public class LevelExtrasTests : System.IDisposable
+public class LevelExtrasTests
 {
-	/// <summary>Leaves no ice creams of the level behind: a map started next would count them up first.</summary>
-	public void Dispose() { Icecream.SessionIcecreams = 0; }
-
 	/// <summary>Puts a sample level where the portal downloads it, names it as the portal does, and loads the test scene.</summary>
 	private static void Play(string scene, int id)
 	{

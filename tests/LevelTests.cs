@@ -14,8 +14,6 @@ public class LevelTests
 	{
 		TestGame.StartServer();
 		TestGame.Start("PortalMenu");
-		// Popups of earlier tests were never closed; a new start has none, and an open one stops the penguin's jumps.
-		Popup.count = 0;
 		Engine.Frame(3);
 		PortalMenuItem item = Object.FindObjectsOfType<PortalMenuItem>().Single(i => i.idLabel.text == "Special " + (id - 999));
 		Tap(item.buyButton);

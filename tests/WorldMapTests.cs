@@ -11,8 +11,6 @@ public class WorldMapTests
 	{
 		TestGame.StartServer();
 		string data = TestGame.Start();
-		// Popups of an earlier test were never destroyed, so their count would block the map's input.
-		Popup.count = 0;
 		save?.Invoke(CloudPlayerPrefs.Ptr());
 		Engine.LoadScene("WorldMap");
 		Engine.Frame(2);
