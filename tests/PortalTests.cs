@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J34: the portal, the special levels of the server stand-in in PortalMenu (tests/Scenes/portalTest.json holds the map's portal alone).</summary>
+/// <summary>J34: the portal, the special levels of the server stand-in in PortalMenu.</summary>
 public class PortalTests
 {
 	private static void Tap(string name)
@@ -61,15 +61,19 @@ public class PortalTests
 	[Fact]
 	public void J34_PortalListsBuysAndDownloadsSpecialLevels()
 	{
-		TestGame.StartServer();
-		string data = TestGame.Start("portalTest");
-		Engine.Frame();
+		WorldMapTests.StartMap();
 		Assert.False(Object.FindObjectOfType<Portal>().portalRoot.activeSelf);
-		LevelManager.UnlockLevel(21);
-		LevelManager.SetRating(1000, 2);
+		string data = WorldMapTests.StartMap(p =>
+		{
+			LevelManager.UnlockLevel(21);
+			LevelManager.SetRating(1000, 2);
+			p.SetInt("previousPlayedLevel", 21);
+		});
+		Tap("Root");
+		Engine.RunSeconds(0.5f);
+		Assert.Equal("PortalMenu", Engine.CurrentScene);
 
-		OpenMenu();
-		Assert.Equal("2/6", GameObject.Find("Stars").GetComponent<tk2dTextMesh>().text);
+		Engine.Frame(2);
 		Assert.Equal("levelStar2", Item(1000).Find("Star").GetComponent<tk2dSprite>().spriteName);
 		Tap("Buy");
 		Assert.True(Shown(1000, "Play"));
@@ -81,10 +85,9 @@ public class PortalTests
 		Assert.NotNull(GameObject.Find("PurchaseFailed(Clone)"));
 		Tap("OkButton");
 		Tap("Back");
-		Assert.True(Requested("WorldMap"));
-		Engine.LoadScene("portalTest");
-		Engine.Frame();
-		Assert.Equal("2/6", GameObject.Find("Stars").GetComponent<tk2dTextMesh>().text);
+		Engine.RunSeconds(0.5f);
+		Assert.Equal("WorldMap", Engine.CurrentScene);
+		Assert.Equal("2/6", GameObject.Find("Portal/Root/Stars").GetComponent<tk2dTextMesh>().text);
 
 		PlayDownloads(data, 1000, 1);
 	}
