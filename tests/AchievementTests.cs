@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Earning achievements, the achievement list and the trophy room: jobs J20-J22.</summary>
 public class AchievementTests
@@ -8,8 +9,8 @@ public class AchievementTests
 	public void J20_BuyingTheFirstSkinEarnsAnAchievementWhoseBannerSlidesInOnTheHUD()
 	{
 		ShopTests.StartMap();
-		ShopTests.Tap("Shop");
-		ShopTests.Tap("GirlButton");
+		Tap("Shop");
+		Tap("GirlButton");
 		Engine.RunSeconds(1.3f);
 
 		Assert.Equal(1, CloudPlayerPrefs.Ptr().GetInt("ach_BUY_COSMETIC_ITEM", 0));
@@ -29,7 +30,7 @@ public class AchievementTests
 	{
 		ShopTests.StartMap();
 		AchievementManager.Ptr().GetAchievement("WATCH_CREDITS").Complete(false);
-		ShopTests.Tap("Achievements");
+		Tap("Achievements");
 		Engine.Frame();
 
 		AchievementMenu menu = Object.FindObjectOfType<AchievementMenu>();
@@ -40,7 +41,7 @@ public class AchievementTests
 		Engine.RunSeconds(1f);
 		Assert.True(menu.moveBase.localPosition.y > 2f);
 
-		ShopTests.Tap("Back");
+		Tap("Back");
 		Assert.False(menu);
 		Assert.True(GameObject.Find("HUDCamera").GetComponent<WorldMapHUDManager>().icecreamBase.activeSelf);
 	}
@@ -51,7 +52,7 @@ public class AchievementTests
 		ShopTests.StartMap();
 		MyAchievement souvenir = AchievementManager.Ptr().GetAchievement("SOUVENIER_143");
 		souvenir.Complete(false);
-		ShopTests.Tap("TrophyRoom");
+		Tap("TrophyRoom");
 		Engine.RunSeconds(0.5f);
 		Assert.Equal("trophy_room", Engine.CurrentScene);
 
@@ -63,7 +64,7 @@ public class AchievementTests
 		Engine.RunSeconds(1f);
 		Assert.True(Camera.main.transform.position.x > 3f);
 
-		ShopTests.Tap("Back");
+		Tap("Back");
 		Engine.RunSeconds(0.5f);
 		Assert.Equal("WorldMap", Engine.CurrentScene);
 	}

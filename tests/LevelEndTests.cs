@@ -1,15 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>Losing, pausing and finishing a level: the failed popup, the pause menu and the score menu (jobs J28-J30).</summary>
 public class LevelEndTests
 {
-	private static void Tap(string name)
-	{
-		Assert.True(Engine.TapObject(name), name + " is not on screen");
-	}
-
 	/// <summary>True when the scene last asked for is this one, whether or not it has a setup here.</summary>
 	private static bool Asked(string scene)
 	{
@@ -75,8 +71,6 @@ public class LevelEndTests
 		Tap("Continue");
 		Assert.True(Asked("WorldMap"));
 	}
-
-	private static int Icecreams() { return CloudPlayerPrefs.Ptr().GetInt("icecreams", 500); }
 
 	/// <summary>Loses the three lives of the level: each death plays the life penguin, the last opens the failed popup after its delay.</summary>
 	private static void LoseAllLives()

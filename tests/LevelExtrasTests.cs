@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>The in-level power-up shop (J31), the tutorial overlay (J32) and the boss chase (J33), each placed in the scene special by its test scene (tests/Scenes).</summary>
 public class LevelExtrasTests
@@ -18,8 +19,6 @@ public class LevelExtrasTests
 		Engine.LoadScene(scene);
 		Engine.Frame(3);
 	}
-
-	private static int Icecreams() { return CloudPlayerPrefs.Ptr().GetInt("icecreams", 500); }
 
 	private static bool Shown(string path) { return GameObject.Find(path) != null; }
 

@@ -2,15 +2,11 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>J34: the portal, the special levels of the server stand-in in PortalMenu.</summary>
 public class PortalTests
 {
-	private static void Tap(string name)
-	{
-		Assert.True(Engine.TapObject(name), name + " is not on screen");
-	}
-
 	/// <summary>PortalMenu with the list of levels loaded.</summary>
 	private static void OpenMenu()
 	{

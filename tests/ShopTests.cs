@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>The shop carousel, the ice-cream shop popup and the rate/like rewards: jobs J17-J19.</summary>
 public class ShopTests
@@ -16,13 +17,6 @@ public class ShopTests
 	{
 		WorldMapTests.StartMap(p => ForgetCatalogue());
 	}
-
-	public static void Tap(string name)
-	{
-		Assert.True(Engine.TapObject(name), name + " is not on screen");
-	}
-
-	private static int Icecreams() { return CloudPlayerPrefs.Ptr().GetInt("icecreams", 500); }
 
 	[Fact]
 	public void J17_ShopDragsToASkinBuysItEquipsItOnTheMapAndRefusesWithTooFewIcecreams()

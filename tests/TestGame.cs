@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
+using Xunit;
 
 public static class TestGame
 {
@@ -64,6 +65,12 @@ public static class TestGame
                     if (!f.IsLiteral && !f.IsInitOnly && f.GetValue(null) is UnityEngine.Object o && !o) f.SetValue(null, null);
             }
     }
+
+    /// <summary>Taps the named object as the host's `tap NAME` does; the test fails when it is not on screen.</summary>
+    public static void Tap(string name) { Assert.True(Engine.TapObject(name), name + " is not on screen"); }
+
+    /// <summary>The saved ice creams (500 in a new save).</summary>
+    public static int Icecreams() { return CloudPlayerPrefs.Ptr().GetInt("icecreams", 500); }
 
     public static bool Printed(string text) { return Engine.Output.Exists(l => l.Contains(text)); }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>The title screen (scene mainmenu) and the credits: jobs J1-J6 and J36.</summary>
 public class TitleTests
@@ -13,11 +14,6 @@ public class TitleTests
 		string data = TestGame.Start("mainmenu");
 		Engine.RunSeconds(2.5f);
 		return data;
-	}
-
-	private static void Tap(string name)
-	{
-		Assert.True(Engine.TapObject(name), name + " is not on screen");
 	}
 
 	/// <summary>Taps a slider at a fraction of its width.</summary>

@@ -2,6 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>The world map (scene WorldMap): jobs J9-J16 and the rules of level prices, key unlocks and the daily bonus streak.</summary>
 public class WorldMapTests
@@ -15,11 +16,6 @@ public class WorldMapTests
 		Engine.LoadScene("WorldMap");
 		Engine.Frame(2);
 		return data;
-	}
-
-	private static void Tap(string name)
-	{
-		Assert.True(Engine.TapObject(name), name + " is not on screen");
 	}
 
 	private static string Text(string path)
