@@ -64,7 +64,7 @@ public class ContinuePenguin : MonoBehaviour
 				// Removes the whole continue prompt, the parent of this object, not only the
 				// penguin.
 				Object.Destroy (transform.parent.gameObject);
-				HUDManager.shared.ShowHUD();
+				HUDManager.shared.Reset();
 				GA.API.Design.NewEvent("Continue:" + LevelManager.currentLevel);
 			}
 			else

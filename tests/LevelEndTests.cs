@@ -101,6 +101,8 @@ public class LevelEndTests
 		Assert.Null(GameObject.Find("FailedPopup(Clone)"));
 		Assert.True(GameObject.Find("HUDCamera/LeftAnchor"));
 		Assert.Equal(new Vector3(5, 1, 0), Player.shared.transform.position);
+		Engine.RunSeconds(1f);
+		Assert.False(GameObject.Find("HUDCamera/ScreenFade"));
 		Engine.Tap(640, 360);
 		Engine.RunSeconds(7f);
 		Assert.Null(LevelFailed.shared);
