@@ -180,7 +180,7 @@ public class Boss : CollidableNode
 				// about 10 seconds.
 				targetSpeedTimer += DeltaTime.time * 0.1f;
 
-				mVelocity.x = Mathf.Lerp(mVelocity.x, targetSpeed, targetSpeedTimer);
+				mVelocity.x = Mathf.Lerp(mVelocity.x, targetSpeed * mDirection, targetSpeedTimer);
 
 				if(targetSpeedTimer >= 1.0f) {
 					useTargetSpeed = false;

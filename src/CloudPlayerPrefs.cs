@@ -721,12 +721,9 @@ public class CloudPlayerPrefs : MonoBehaviour
                     }
                 }
 
-                // These are updated before the body is parsed. If parsing then throws, the new
-                // progress stays recorded while some dictionaries may already have been cleared.
-                current_progress = progress;
-                current_timestamp = timestamp;
-                
-                floats.Clear();
+                // The body is parsed into new dictionaries, which replace the current ones, with the
+                // progress, only once all of it has been read.
+                Dictionary<string, float> floats = new Dictionary<string, float>();
                 Dictionary<string, byte[]> floatBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in floatBytes)
                 {
@@ -738,7 +735,7 @@ public class CloudPlayerPrefs : MonoBehaviour
                     floats.Add(entry.Key, value);
                 }
 
-                ints.Clear();
+                Dictionary<string, int> ints = new Dictionary<string, int>();
                 Dictionary<string, byte[]> intBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in intBytes)
                 {
@@ -748,7 +745,7 @@ public class CloudPlayerPrefs : MonoBehaviour
                     ints.Add(entry.Key, value);
                 }
 
-                strings.Clear();
+                Dictionary<string, string> strings = new Dictionary<string, string>();
                 Dictionary<string, byte[]> stringBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in stringBytes)
                 {
@@ -756,7 +753,7 @@ public class CloudPlayerPrefs : MonoBehaviour
                     strings.Add(entry.Key, value);
                 }
 
-                floatList.Clear();
+                Dictionary<string, List<float>> floatList = new Dictionary<string, List<float>>();
                 Dictionary<string, byte[]> floatListBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in floatListBytes)
                 {
@@ -765,7 +762,7 @@ public class CloudPlayerPrefs : MonoBehaviour
                     floatList.Add(entry.Key, value);
                 }
 
-                intList.Clear();
+                Dictionary<string, List<int>> intList = new Dictionary<string, List<int>>();
                 Dictionary<string, byte[]> intListBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in intListBytes)
                 {
@@ -774,7 +771,7 @@ public class CloudPlayerPrefs : MonoBehaviour
                     intList.Add(entry.Key, value);
                 }
 
-                stringList.Clear();
+                Dictionary<string, List<string>> stringList = new Dictionary<string, List<string>>();
                 Dictionary<string, byte[]> stringListBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in stringListBytes)
                 {
@@ -783,6 +780,14 @@ public class CloudPlayerPrefs : MonoBehaviour
                     stringList.Add(entry.Key, value);
                 }
 
+                this.floats = floats;
+                this.ints = ints;
+                this.strings = strings;
+                this.floatList = floatList;
+                this.intList = intList;
+                this.stringList = stringList;
+                current_progress = progress;
+                current_timestamp = timestamp;
                 return true;
             }
             else

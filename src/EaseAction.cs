@@ -9,9 +9,11 @@ public class EaseAction : BaseAction
 {
 	// Core Variables
 	BaseAction innerAction;
-	public EaseAction()
+	public EaseAction(BaseAction action)
 	{
-
+		isFinished = true;
+		innerAction = action;
+		duration = innerAction.duration;
 	}
 	
 	public override void Update(float time)

@@ -68,7 +68,7 @@ public class Key : Collectable
         }
         else
         {
-            transform.position = new Vector3(originalPosition.x, originalPosition.y + Mathf.Sin(mEffect * 3f) * 0.133f, originalPosition.z);
+            transform.localPosition = new Vector3(originalPosition.x, originalPosition.y + Mathf.Sin(mEffect * 3f) * 0.133f, originalPosition.z);
         }
     }
 

@@ -35,11 +35,11 @@ public class Level : MonoBehaviour
 
     void Awake()
     {
-        // Keeps a single instance; a second one destroys its object, though Ptr is still set to
-        // it.
+        // Keeps a single instance; a second one destroys its object and leaves Ptr as it is.
         if (Ptr != null && Ptr != this)
         {
             Destroy(gameObject);
+            return;
         }
         Ptr = this;
     }

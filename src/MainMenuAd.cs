@@ -38,9 +38,8 @@ public class MainMenuAd : MonoBehaviour {
 
         actions.Clear();
 
-        // Moves toward the local position while the start point was computed in world space from
-        // the target.
-        ActionMoveTo moveTo = new ActionMoveTo(gameObject, targetLocalPosition, duration);
+        // Moves to the world point beside the target that the start point was computed from.
+        ActionMoveTo moveTo = new ActionMoveTo(gameObject, target.TransformPoint(targetLocalPosition), duration);
 
         EaseBounceOutAction result = new EaseBounceOutAction(moveTo);
 

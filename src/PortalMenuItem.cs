@@ -242,20 +242,24 @@ public class PortalMenuItem : MonoBehaviour
 
             www = new WWW(bundleURL);
             yield return www;
-            string dir = Path.GetDirectoryName(path);
-            if (Directory.Exists(dir) == false)
+            // A failed download writes nothing and keeps the old version, so it is tried again.
+            if (www.error == null)
             {
-                Directory.CreateDirectory(dir);
+                string dir = Path.GetDirectoryName(path);
+                if (Directory.Exists(dir) == false)
+                {
+                    Directory.CreateDirectory(dir);
+                }
+
+                FileStream file = new FileStream(path + ".compressed", FileMode.Create);
+                file.Write(www.bytes, 0, www.bytes.Length);
+                file.Close();
+
+                // Stored after the file is written so a failed write does not mark the level as
+                // current.
+                CloudPlayerPrefs.Ptr().SetInt(levelName + "version", version);
+                CloudPlayerPrefs.Ptr().Save();
             }
-
-            FileStream file = new FileStream(path + ".compressed", FileMode.Create);
-            file.Write(www.bytes, 0, www.bytes.Length);
-            file.Close();
-
-            // Stored after the file is written so a failed write does not mark the level as
-            // current.
-            CloudPlayerPrefs.Ptr().SetInt(levelName + "version", version);
-            CloudPlayerPrefs.Ptr().Save();
         }
 
         yield return www;

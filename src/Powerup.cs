@@ -78,7 +78,7 @@ public class Powerup : Collectable
         }
         else
         {
-            transform.position = new Vector3(originalPosition.x, originalPosition.y + (Mathf.Sin(mEffect * 3f) * 0.133f), originalPosition.z);
+            transform.localPosition = new Vector3(originalPosition.x, originalPosition.y + (Mathf.Sin(mEffect * 3f) * 0.133f), originalPosition.z);
         }
 
         // Counts this sprite against the shared per-frame budget.

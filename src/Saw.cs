@@ -71,9 +71,7 @@ public class Saw : BaseEnemy
 			originalDirection = mDirection;
 		}
 		
-		// Unlike Reset, ignores mDirection, so the first move is always positive whatever the set
-		// direction.
-		mVelocity = enemySpeed;
+		mVelocity = enemySpeed * mDirection;
 		
 		animator.AddAnimationClip( "walk", "saw", 3, 0.1f, true );
 		animator.PlayAnimation( "walk", false );

@@ -69,7 +69,7 @@ public class Souvenier : Collectable {
         } else {
 
             // While idle the pickup bobs 0.133 units around its start height.
-            this.transform.position = new Vector3(originalPosition.x, originalPosition.y + Mathf.Sin(mEffect * 3) * 0.133f, originalPosition.z);
+            this.transform.localPosition = new Vector3(originalPosition.x, originalPosition.y + Mathf.Sin(mEffect * 3) * 0.133f, originalPosition.z);
         }
     }
 

@@ -31,7 +31,7 @@ public class UnityAdsHelper
 	{
 		if (Advertisement.isInitialized)
 		{
-			if (Advertisement.IsReady())
+			if (Advertisement.IsReady(GetZone()))
 			{
                 Advertisement.Show(GetZone(), new ShowOptions { resultCallback = callback });
 			}

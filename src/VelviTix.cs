@@ -206,8 +206,8 @@ public class VelviTix : MonoBehaviour {
     }
 
     /// <summary>
-    /// Overwrites any caller keys named game, platform, player, device, token, country or hash with
-    /// the current values.
+    /// Overwrites any caller keys named game, platform, player, device, token or hash with the
+    /// current values; country only when the caller set none.
     /// </summary>
     JsonObject GetValidatedParameters(JsonObject parameters = null)
     {
@@ -223,7 +223,8 @@ public class VelviTix : MonoBehaviour {
         parameters["player"] = player_id;
         parameters["device"] = GetDeviceIDString();
         parameters["token"] = token;
-        parameters["country"] = country_id;
+        if (!parameters.ContainsKey("country"))
+            parameters["country"] = country_id;
 
         // The hash joins these values in a fixed order with fixed text between them; the backend
         // must rebuild the same string for the request to check out.
@@ -601,10 +602,14 @@ public class VelviTix : MonoBehaviour {
 
         }
 
-        // Zero or less means all countries, so no country filter is sent.
+        // Zero or less means all countries, sent as country 0.
         if (country_id > 0)
         {
             parameters["country"] = country_id;
+        }
+        else
+        {
+            parameters["country"] = 0;
         }
 
 		string url = GetBackendURL("highscores/list.php");

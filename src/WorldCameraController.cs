@@ -643,6 +643,11 @@ public class WorldCameraController : MonoBehaviour
 			oldTouchPosition = position;		
 		}
 
+		if(touchCount == 0)
+		{
+			PushBack();
+		}
+
 		// Release of the last finger turns the recent drag into inertial velocity.
 		if(touchCount == 0 && oldTouchCount > 0)
 		{

@@ -44,6 +44,7 @@ public class WorldMapHUDManager : MonoBehaviour
 	{
 		animate = false;
 		icecreams.Stop();
+		icecreamLabel.GetComponent<CurrencyLabel>().enabled = true;
 	}
 
 	void UpdateHUD()

@@ -15,6 +15,8 @@ public class pngtesting : MonoBehaviour {
         //init load
         float startTime = Time.realtimeSinceStartup;
         path = Application.streamingAssetsPath + "/atlas0.png.bytes";
+        // A plain file path (editor, desktop) needs the file scheme; Android's path already has one.
+        if (!path.Contains("://")) path = "file://" + path;
         WWW www = new WWW(path);
         while (!www.isDone) ;
         rend.material.mainTexture = www.textureNonReadable;

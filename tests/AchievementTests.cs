@@ -70,17 +70,21 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void AllKeysIsNotCompleteWhileLevel56sKeyIsMissing()
+	public void AllKeysIsNotCompleteWhileLevel56sOrTheLastBonusLevelsKeyIsMissing()
 	{
 		TestGame.Start("trophy_room");
 		for (int i = 1; i < LevelManager.levelCount; i++) CloudPlayerPrefs.Ptr().SetInt("key" + i, 1);
-		for (int i = 1; i <= LevelManager.bonusLevelCount; i++) CloudPlayerPrefs.Ptr().SetInt("key" + i * 100, 1);
+		for (int i = 1; i < LevelManager.bonusLevelCount; i++) CloudPlayerPrefs.Ptr().SetInt("key" + i * 100, 1);
 		MyAchievement allKeys = AchievementManager.Ptr().GetAchievement("ALL_KEYS");
 
 		AchievementManager.Ptr().CheckAchievement("ALL_KEYS");
 		Assert.False(allKeys.IsCompleted());
 
 		CloudPlayerPrefs.Ptr().SetInt("key" + LevelManager.levelCount, 1);
+		AchievementManager.Ptr().CheckAchievement("ALL_KEYS");
+		Assert.False(allKeys.IsCompleted());
+
+		CloudPlayerPrefs.Ptr().SetInt("key" + LevelManager.bonusLevelCount * 100, 1);
 		AchievementManager.Ptr().CheckAchievement("ALL_KEYS");
 		Assert.True(allKeys.IsCompleted());
 	}

@@ -24,14 +24,15 @@ public class ActionTests
         var seq = new ActionSequence();
         seq.AddAction(new EaseOutAction(new ActionMoveTo(go, new Vector3(4, 2, 0), 0.5f), 2f));
         seq.AddAction(new EaseSineInOutAction(new ActionScaleTo(go, new Vector3(2, 2, 1), 0.5f)));
+        seq.AddAction(new EaseAction(new ActionMoveTo(go, new Vector3(5, 2, 0), 0.25f)));
         var actions = new List<BaseAction> { seq };
 
         RunFrames(actions, 20);
         Assert.True(go.transform.localPosition.x > 0 && go.transform.localPosition.x < 4);
-        RunFrames(actions, 60);
+        RunFrames(actions, 80);
 
         Assert.Empty(actions);
-        Assert.Equal(new Vector3(4, 2, 0), go.transform.localPosition);
+        Assert.Equal(new Vector3(5, 2, 0), go.transform.localPosition);
         Assert.Equal(new Vector3(2, 2, 1), go.transform.localScale);
     }
 

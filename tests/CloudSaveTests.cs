@@ -73,6 +73,27 @@ public class CloudSaveTests
     }
 
     [Fact]
+    public void ServerSaveCutShortLeavesTheLocalSaveWhole()
+    {
+        string data = TestGame.StartLoggedOut();
+        SaveAndPush(600);
+        // The server's save with a higher progress (after the 16-byte magic), cut off inside its ints, after the key icecreams.
+        string stored = Path.Combine(TestGame.ServerData, "saves", VelviTix.Ptr().GetPlayerId() + ".save");
+        byte[] save = CLZF2.Decompress(File.ReadAllBytes(stored));
+        BitConverter.GetBytes(99).CopyTo(save, 16);
+        int cut = save.AsSpan().IndexOf(System.Text.Encoding.UTF8.GetBytes("icecreams")) + 9;
+        File.WriteAllBytes(stored, CLZF2.Compress(save.AsSpan(0, cut).ToArray()));
+
+        TestGame.StartLoggedOut(data);
+        CloudPlayerPrefs.Ptr().LoadFromCloud();
+        Engine.Frame(5);
+
+        Assert.Equal(600, CloudPlayerPrefs.Ptr().GetInt("icecreams", 0));
+        TestGame.StartLoggedOut(data);
+        Assert.Equal(600, CloudPlayerPrefs.Ptr().GetInt("icecreams", 0));
+    }
+
+    [Fact]
     public void GiftFromLoginIsAppliedAndPushed()
     {
         string data = TestGame.StartLoggedOut();

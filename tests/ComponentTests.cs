@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J40: the small components that no scene of the host runs (scroll lists, platform switch, host-app events, thunder).</summary>
+/// <summary>J40: the small components that no scene of the host runs (scroll lists, platform switch, host-app events, thunder, the menu ad).</summary>
 public class ComponentTests
 {
 	// Camera size 5 on 1280x720: 72 pixels a unit.
@@ -167,5 +167,23 @@ public class ComponentTests
 
 		Assert.Equal(4, starts.Count);
 		Assert.Equal(3, new HashSet<int> { starts[1] - starts[0], starts[2] - starts[1], starts[3] - starts[2] }.Count);
+	}
+
+	[Fact]
+	public void MenuAdSlidesInBesideItsTarget()
+	{
+		TestGame.Start();
+		new GameObject("DeltaTime").AddComponent<DeltaTime>();
+		var target = new GameObject("Target").transform;
+		target.position = new Vector3(2, 1, 0);
+		var ad = new GameObject("Ad").AddComponent<MainMenuAd>();
+		ad.target = target;
+		ad.targetLocalPosition = new Vector3(1, 0, 0);
+		ad.gameObject.SetActive(true);
+		Engine.Frame();
+		Assert.Equal(new Vector3(8, 1, 0), ad.transform.position);
+
+		Engine.RunSeconds(3f);
+		Assert.Equal(new Vector3(3, 1, 0), ad.transform.position);
 	}
 }

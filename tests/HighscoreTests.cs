@@ -11,6 +11,7 @@ public class HighscoreTests
     {
         TestGame.StartServer();
         TestGame.StartLoggedOut();
+        PlayerPrefs.SetInt("country_id", 246);
         VelviTix server = VelviTix.Ptr();
         server.Login();
         Engine.Frame(2);
@@ -20,7 +21,12 @@ public class HighscoreTests
         server.HighscoresList(7, 0, 10, 0, VelviTix.HighscoreType.TODAY, list => scores = list);
         Engine.Frame(2);
 
-        Assert.Contains(scores, s => s.score == 4321 && s.name == "Player " + server.GetPlayerId() && s.rank > 0);
+        Assert.Contains(scores, s => s.score == 4321 && s.name == "Player " + server.GetPlayerId() && s.rank > 0 && s.countryCode == 246);
+
+        // Another country's list leaves the player's score out.
+        server.HighscoresList(7, 0, 10, 1, VelviTix.HighscoreType.TODAY, list => scores = list);
+        Engine.Frame(2);
+        Assert.DoesNotContain(scores, s => s.score == 4321);
     }
 
     [Fact]

@@ -145,6 +145,20 @@ public class LevelExtrasTests
 		Assert.NotEqual(PlayerState.DEAD, Player.shared.GetState());
 	}
 
+	[Fact]
+	public void ASpeedChangeKeepsTheBossRunningTheWayItFaces()
+	{
+		Play("boss", 1000);
+		Engine.Tap(640, 360);
+		Engine.Frame(30);
+		Boss boss = Boss.shared;
+		boss.SetDirection(-1);
+		boss.SetSpeed(3f);
+		float x = boss.transform.position.x;
+		Engine.Frame(20);
+		Assert.True(boss.transform.position.x < x - 0.5f);
+	}
+
 	/// <summary>tests/Scenes/bossTouch.json: the penguin passing x 3 brings the boss in ahead at x 6, which walls the gate at x 1 behind the penguin.</summary>
 	[Fact]
 	public void TouchingTheBossKillsThePenguinAndTheRestartPutsTheBossAndTheGateBack()

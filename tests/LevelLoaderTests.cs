@@ -25,6 +25,8 @@ public class LevelLoaderTests
 	{
 		string data = TestGame.Start();
 		Level level = new GameObject("Level").AddComponent<Level>();
+		// A second Level destroys itself; the level is built in the first.
+		new GameObject("SecondLevel").AddComponent<Level>();
 		RestoreManager rm = new GameObject("RestoreManager").AddComponent<RestoreManager>();
 		rm.icecream1Prefab = new GameObject("Icecream");
 		tk2dSpriteCollectionData tiles = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>("IceSprites");

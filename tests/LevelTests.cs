@@ -222,6 +222,32 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void PickupsPlacedUnderAMovedParentBobWhereTheyWerePlacedAndASawSetToGoLeftGoesLeft()
+	{
+		Play(Walker);
+		Transform parent = new GameObject("Placed").transform;
+		parent.position = new Vector3(3, 2, 0);
+		GameObject[] pickups = { RestoreManager.Ptr.keyPrefab, RestoreManager.Ptr.doublejumpPrefab, Resources.Load<GameObject>("Prefabs/Souveniers/Souvenier140") };
+		foreach (GameObject prefab in pickups)
+		{
+			GameObject pickup = Object.Instantiate(prefab);
+			pickup.transform.parent = parent;
+			pickup.transform.localPosition = new Vector3(1, 1, 0);
+			Engine.Frame(10);
+			Assert.Equal(4f, pickup.transform.position.x);
+			Assert.InRange(pickup.transform.position.y, 2.8f, 3.2f);
+		}
+
+		GameObject sawPrefab = Resources.Load<GameObject>("Prefabs/Enemies/Saw");
+		sawPrefab.GetComponent<Saw>().mDirection = -1;
+		sawPrefab.GetComponent<Saw>().level = VisibilityManager.Ptr.level;
+		Transform saw = Object.Instantiate(sawPrefab, new Vector3(8, 1, 0), Quaternion.identity).transform;
+		sawPrefab.GetComponent<Saw>().mDirection = 1;
+		Engine.Frame(30);
+		Assert.True(saw.position.x < 8f);
+	}
+
+	[Fact]
 	public void PickupsBetweenCheckpointsDoNotFillUpTheRestoreLists()
 	{
 		Play(Run);

@@ -138,6 +138,23 @@ public class PortalTests
 	}
 
 	[Fact]
+	public void AFailedDownloadWritesNothingAndKeepsTheOldVersion()
+	{
+		TestGame.StartServer();
+		string data = TestGame.Start();
+		CloudPlayerPrefs.Ptr().SetInt("inapp_SPECIAL1001", 1);
+		CloudPlayerPrefs.Ptr().SetInt("special1001version", 1);
+		WriteLevel(data, 1001);
+		OpenMenu();
+		typeof(PortalMenuItem).GetField("bundleURL", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Item(1001).GetComponent<PortalMenuItem>(), "http://127.0.0.1:1/special1001.txt");
+		Tap("Play");
+		Engine.Frame(3);
+		Assert.False(File.Exists(LevelPath(data, 1001) + ".compressed"));
+		Assert.Equal(1, CloudPlayerPrefs.Ptr().GetInt("special1001version", 0));
+		Assert.True(Requested("special"));
+	}
+
+	[Fact]
 	public void ArchiveFromTheServerIsUnpackedAsPacked()
 	{
 		TestGame.StartServer();

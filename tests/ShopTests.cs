@@ -19,6 +19,15 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void TheShopOpenedDuringTheIcecreamCountUpShowsTheTotal()
+	{
+		WorldMapTests.StartMap(p => { Icecream.SessionIcecreams = 30; p.SetInt("icecreams", 530); });
+		Tap("Shop");
+		Engine.Frame(2);
+		Assert.Equal("530", GameObject.Find("HUDCamera/Icecreams/Label").GetComponent<TMPro.TextMeshPro>().text);
+	}
+
+	[Fact]
 	public void J17_ShopDragsToASkinBuysItEquipsItOnTheMapAndRefusesWithTooFewIcecreams()
 	{
 		StartMap();

@@ -78,10 +78,12 @@ public class WorldMapTests
 		Engine.Frame(2);
 		Assert.Equal(4f, cam.orthographicSize, 3);
 
+		// Dragged past the limit 8% inside the outer border, then eased back to it once the finger is up.
+		float limit = 13f * 1.15f * 0.92f;
 		for (int i = 0; i < 4; i++) Engine.Drag(1200, 360, 80, 360);
-		Engine.Frame(60);
-		float right = cam.transform.position.x + cam.orthographicSize * cam.aspect;
-		Assert.InRange(right, 14.5f, 13f * 1.15f + 0.001f);
+		Assert.InRange(cam.transform.position.x + cam.orthographicSize * cam.aspect, limit + 0.1f, 13f * 1.15f + 0.001f);
+		Engine.Frame(120);
+		Assert.Equal(limit, cam.transform.position.x + cam.orthographicSize * cam.aspect, 2);
 	}
 
 	[Fact]

@@ -73,8 +73,6 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            // A path on disk (the streaming assets of a device) is read as a file.
-            if (Path.IsPathRooted(url)) url = "file://" + url;
             try
             {
                 if (url.StartsWith("file://"))

@@ -16,7 +16,7 @@ namespace UnityEngine.Advertisements
 
 		public static bool isInitialized { get { return false; } }
 
-		public static bool IsReady() { return false; }
+		public static bool IsReady(string placementId = null) { return false; }
 
 		public static void Initialize(string appId, bool testMode = false) { }
 
