@@ -23,8 +23,8 @@ public class BossGate : MonoBehaviour {
 	void Update () {
         BaseAction.UpdateActions( actions );
 
-        // Effects fire once, 0.5 seconds after a move starts; Reset clears animated so they can
-        // fire again.
+        // Effects fire once, 0.5 seconds after a move starts; Reset clears animated and the timer
+        // so they can fire again.
         if ( !animated && actions.Count > 0 ) {
             timer += DeltaTime.time;
             if ( timer >= 0.5f ) {
@@ -44,6 +44,7 @@ public class BossGate : MonoBehaviour {
 
     public void Reset() {
         animated = false;
+        timer = 0;
         actions.Clear();
         transform.position = startPos;
     }

@@ -828,6 +828,9 @@ public class CloudPlayerPrefs : MonoBehaviour
 
     private void SaveAfterLoad(CloudPlayerPrefs prefs, bool success)
     {
+        // Only the personal store's load ends the wait; the shared store's does not.
+        if (prefs.is_shared)
+            return;
         if (prefs.is_shared == false && success == true)
         {
             prefs.SaveToCloud();
@@ -893,8 +896,8 @@ public class CloudPlayerPrefs : MonoBehaviour
             if (HasLoadedFromCloud == false)
             {
                 Debug.LogError("Trying to save to cloud before successfull loading (from cloud)! Loading...");
-                // SaveAfterLoad unsubscribes itself after the first load event. It pushes only if
-                // that load succeeded.
+                // SaveAfterLoad unsubscribes itself after the personal store's first load event. It
+                // pushes only if that load succeeded.
                 OnCloudLoad += SaveAfterLoad;
                 LoadFromCloud();
                 return;

@@ -19,7 +19,8 @@ public class LoadingPopup : MonoBehaviour {
     }
 
     private void OnDestroy() {
-        shared = null;
+        if (shared == this)
+            shared = null;
     }
 
     /// <summary>

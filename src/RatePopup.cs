@@ -22,7 +22,9 @@ public class RatePopup : MonoBehaviour
         if(popup != null)
         {
             Application.OpenURL("http://play.google.com/store/apps/details?id=com.google.android.apps.maps");
-            // The delay lets the store page open before the popup closes and the reward is given.
+            // The delay lets the store page open before the popup closes and the reward is given;
+            // a second tap restarts it, so the reward is given once.
+            CancelInvoke("CloseRate");
             Invoke("CloseRate", 0.6f);
         }
     }

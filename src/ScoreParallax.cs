@@ -87,8 +87,8 @@ public class ScoreParallax : MonoBehaviour
 
         // Resize c1 and 2 Scale
         tempBds = c1Sprite.GetUntrimmedBounds();
-        c1Sprite.scale = new Vector3(cameraSize2.x / tempBds.extents.x * c1Sprite.scale.x, cameraSize.y / tempBds.extents.y * c1Sprite.scale.y, p1Sprite.scale.z);
-        c2Sprite.scale = new Vector3(cameraSize2.x / tempBds.extents.x * c2Sprite.scale.x, cameraSize.y / tempBds.extents.y * c2Sprite.scale.y, p2Sprite.scale.z);
+        c1Sprite.scale = new Vector3(cameraSize2.x / tempBds.extents.x * c1Sprite.scale.x, cameraSize.y / tempBds.extents.y * c1Sprite.scale.y, c1Sprite.scale.z);
+        c2Sprite.scale = new Vector3(cameraSize2.x / tempBds.extents.x * c2Sprite.scale.x, cameraSize.y / tempBds.extents.y * c2Sprite.scale.y, c2Sprite.scale.z);
     }
 
     void ResetBackgroundPosition()

@@ -149,9 +149,7 @@ public class Shop : MonoBehaviour
     {
         int selectedIndex = -1;
         float minVal = 1000000;
-        // Scans a fixed ten slots, so the nearest slot may be past the last item; the range check
-        // below skips highlighting then.
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < shopItems.Count; i++)
         {
             float itemPos = i * itemDistance;
             float basePos = -moveBase.localPosition.x;

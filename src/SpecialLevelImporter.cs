@@ -70,6 +70,7 @@ public class SpecialLevelImporter : MonoBehaviour
 		
 		StreamReader reader = new StreamReader(path);
 		string contents = reader.ReadToEnd();
+		reader.Close();
 		
 		Debug.Log("XML DATA: " + contents);
 		

@@ -145,9 +145,7 @@ public class SwipeScrolling : MonoBehaviour
 
 
 
-        // Only the bottom limit's position is read here, yet the check tests scrollLimitTop for
-        // null.
-        if (scrollLimitTop != null)
+        if (scrollLimitBottom != null)
         {
 			if (transform.position.x+areaWidth>scrollLimitBottom.position.x){
 				

@@ -262,7 +262,7 @@ public class WorldCameraController : MonoBehaviour
 		
 		if(left < mapMin.x)
 		{
-			float distBorderToMax = mapMaxBorder.x - mapMax.x;
+			float distBorderToMax = mapMin.x - mapMinBorder.x;
 			float distBorderToScreen = Mathf.Abs(mapMinBorder.x - left); 
 			// At the hard border distBorderToScreen is 0, so movement stops; halfway between
 			// limits the factor is 0.25.
@@ -306,7 +306,7 @@ public class WorldCameraController : MonoBehaviour
 	
 		if(down < mapMin.y)
 		{
-			float distBorderToMax = mapMaxBorder.y - mapMax.y;
+			float distBorderToMax = mapMin.y - mapMinBorder.y;
 			float distBorderToScreen = Mathf.Abs(mapMinBorder.y - down); 
 			return distBorderToScreen / distBorderToMax * 0.5f;	
 		}
