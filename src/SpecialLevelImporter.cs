@@ -228,6 +228,7 @@ public class SpecialLevelImporter : MonoBehaviour
 			
 			
 			
+			newFilePath = newFilePath.TrimEnd(System.IO.Path.GetInvalidFileNameChars());
 			newFilePath = newFilePath.Trim(System.IO.Path.GetInvalidPathChars());
 			
 			
