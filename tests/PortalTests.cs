@@ -126,25 +126,28 @@ public class PortalTests
 		Assert.False(Shown(1000, "Play"));
 	}
 
-	[Fact]
-	public void NewerVersionOfADownloadedLevelIsDownloadedAgain()
+	/// <summary>A new device that bought level 1001 and downloaded its version 1; the server has version 2.</summary>
+	private static string StartWithVersion1Of1001()
 	{
 		TestGame.StartServer();
 		string data = TestGame.Start();
 		CloudPlayerPrefs.Ptr().SetInt("inapp_SPECIAL1001", 1);
 		CloudPlayerPrefs.Ptr().SetInt("special1001version", 1);
 		WriteLevel(data, 1001);
+		return data;
+	}
+
+	[Fact]
+	public void NewerVersionOfADownloadedLevelIsDownloadedAgain()
+	{
+		string data = StartWithVersion1Of1001();
 		PlayDownloads(data, 1001, 2);
 	}
 
 	[Fact]
 	public void AFailedDownloadWritesNothingAndKeepsTheOldVersion()
 	{
-		TestGame.StartServer();
-		string data = TestGame.Start();
-		CloudPlayerPrefs.Ptr().SetInt("inapp_SPECIAL1001", 1);
-		CloudPlayerPrefs.Ptr().SetInt("special1001version", 1);
-		WriteLevel(data, 1001);
+		string data = StartWithVersion1Of1001();
 		OpenMenu();
 		typeof(PortalMenuItem).GetField("bundleURL", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Item(1001).GetComponent<PortalMenuItem>(), "http://127.0.0.1:1/special1001.txt");
 		Tap("Play");
