@@ -2,11 +2,11 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>Earning achievements, the achievement list and the trophy room: jobs J20-J22.</summary>
+/// <summary>Earning achievements, the achievement list and the trophy room.</summary>
 public class AchievementTests
 {
 	[Fact]
-	public void J20_BuyingTheFirstSkinEarnsAnAchievementWhoseBannerSlidesInOnTheHUD()
+	public void BuyingTheFirstSkinEarnsAnAchievementWhoseBannerSlidesInOnTheHUD()
 	{
 		ShopTests.StartMap();
 		Tap("Shop");
@@ -26,7 +26,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J21_AchievementListShowsEveryRowAndThePointsScrollsAndCloses()
+	public void AchievementListShowsEveryRowAndThePointsScrollsAndCloses()
 	{
 		ShopTests.StartMap();
 		AchievementManager.Ptr().GetAchievement("WATCH_CREDITS").Complete(false);
@@ -47,7 +47,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void J22_TrophyRoomFromTheMapDragsShowsCompletedSouvenirsAndPointsAndGoesBack()
+	public void TrophyRoomFromTheMapDragsShowsCompletedSouvenirsAndPointsAndGoesBack()
 	{
 		ShopTests.StartMap();
 		MyAchievement souvenir = AchievementManager.Ptr().GetAchievement("SOUVENIER_143");

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J35: the personal save (local file, pushed after login and load, taken from the server when newer), gifts, the shared config.</summary>
+/// <summary>The personal save (local file, pushed after login and load, taken from the server when newer), gifts, the shared config.</summary>
 public class CloudSaveTests
 {
     public CloudSaveTests() { TestGame.StartServer(); }

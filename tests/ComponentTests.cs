@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J40: the small components that no scene of the host runs (scroll lists, platform switch, host-app events, thunder, the menu ad).</summary>
+/// <summary>The small components that no scene of the host runs (scroll lists, platform switch, host-app events, thunder, the menu ad).</summary>
 public class ComponentTests
 {
 	// Camera size 5 on 1280x720: 72 pixels a unit.

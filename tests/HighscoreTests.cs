@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J38: highscores and cross-promotion through the VelviTix calls.</summary>
+/// <summary>Highscores and cross-promotion through the VelviTix calls.</summary>
 public class HighscoreTests
 {
     [Fact]

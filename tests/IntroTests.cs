@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The story intro (scene intro1) and the debug scenes: jobs J7 and J8.</summary>
+/// <summary>The story intro (scene intro1) and the debug scenes.</summary>
 public class IntroTests
 {
 	/// <summary>Which intro images are still under their black cover.</summary>
@@ -13,7 +13,7 @@ public class IntroTests
 	}
 
 	[Fact]
-	public void J7_ImagesFadeInTurnATapSkipsToTheNextAndNextLoadsTheMap()
+	public void ImagesFadeInTurnATapSkipsToTheNextAndNextLoadsTheMap()
 	{
 		TestGame.Start("intro1");
 		Engine.RunSeconds(1f);
@@ -48,7 +48,7 @@ public class IntroTests
 	}
 
 	[Fact]
-	public void J8_DailyBonusTestShowsTheBonusDayOnANewDayAndItsButtonChecksAgain()
+	public void DailyBonusTestShowsTheBonusDayOnANewDayAndItsButtonChecksAgain()
 	{
 		TestGame.Start();
 		CloudPlayerPrefs.Ptr().SetInt("dailybonus", 2);
@@ -64,7 +64,7 @@ public class IntroTests
 	}
 
 	[Fact]
-	public void J8_PngTestingShowsTheStreamingAssetsImageAndRestarts()
+	public void PngTestingShowsTheStreamingAssetsImageAndRestarts()
 	{
 		TestGame.Start("pngtesting");
 		Engine.Frame();
@@ -77,7 +77,7 @@ public class IntroTests
 	}
 
 	[Fact]
-	public void J8_BackToMenuLoadsTheIntroMenuOnEscape()
+	public void BackToMenuLoadsTheIntroMenuOnEscape()
 	{
 		TestGame.Start();
 		new GameObject("Back").AddComponent<BackTomenu>();
@@ -87,7 +87,7 @@ public class IntroTests
 	}
 
 	[Fact]
-	public void J8_LoadLevelFromWWWFailsOutsideThisMachineAndCanLoadAgain()
+	public void LoadLevelFromWWWFailsOutsideThisMachineAndCanLoadAgain()
 	{
 		TestGame.Start("introMain");
 		LoadLevelFromWWW loader = new GameObject("Loader").AddComponent<LoadLevelFromWWW>();

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>Losing, pausing and finishing a level: the failed popup, the pause menu and the score menu (jobs J28-J30).</summary>
+/// <summary>Losing, pausing and finishing a level: the failed popup, the pause menu and the score menu.</summary>
 public class LevelEndTests
 {
 	/// <summary>True when the scene last asked for is this one, whether or not it has a setup here.</summary>
@@ -83,7 +83,7 @@ public class LevelEndTests
 	}
 
 	[Fact]
-	public void J28_TheLastLifeOpensTheFailedPopupAndContinuePaysIcecreamsAndRespawnsAtTheCheckpoint()
+	public void TheLastLifeOpensTheFailedPopupAndContinuePaysIcecreamsAndRespawnsAtTheCheckpoint()
 	{
 		LevelTests.Play(1001);
 		for (int i = 0; i < 3; i++)
@@ -147,7 +147,7 @@ public class LevelEndTests
 	}
 
 	[Fact]
-	public void J29_ThePauseButtonOrEscapePausesAndItsButtonsContinueOpenTheSoundMenuRestartAndGoBack()
+	public void ThePauseButtonOrEscapePausesAndItsButtonsContinueOpenTheSoundMenuRestartAndGoBack()
 	{
 		LevelTests.Play(1000);
 		Engine.Tap(640, 360);
@@ -187,7 +187,7 @@ public class LevelEndTests
 	}
 
 	[Fact]
-	public void J30_TheGoalOpensTheScoreMenuWhichSavesTheLevelAddsTheIcecreamsAndGoesBackToThePortal()
+	public void TheGoalOpensTheScoreMenuWhichSavesTheLevelAddsTheIcecreamsAndGoesBackToThePortal()
 	{
 		LevelTests.Play(1000);
 		int icecreams = Icecreams(), said = Engine.Output.Count;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>The in-level power-up shop (J31), the tutorial overlay (J32) and the boss chase (J33), each placed in the scene special by its test scene (tests/Scenes).</summary>
+/// <summary>The in-level power-up shop, the tutorial overlay and the boss chase, each placed in the scene special by its test scene (tests/Scenes).</summary>
 public class LevelExtrasTests
 {
 	/// <summary>Puts a sample level where the portal downloads it, names it as the portal does, and loads the test scene.</summary>
@@ -26,7 +26,7 @@ public class LevelExtrasTests
 	private static GameObject Shop(string path) { return GameObject.Find("Main Camera/ItemShop/" + path); }
 
 	[Fact]
-	public void J31_ThePowerupShopSellsItemsForIcecreamsShowsTheirInfoAndClosingStartsTheRun()
+	public void ThePowerupShopSellsItemsForIcecreamsShowsTheirInfoAndClosingStartsTheRun()
 	{
 		Play("itemShop", 1000);
 		Assert.False(Shown("HUDCamera/LeftAnchor") || Shown("HUDCamera/RightAnchor"));
@@ -81,7 +81,7 @@ public class LevelExtrasTests
 	}
 
 	[Fact]
-	public void J32_TheTutorialLoopsItsDemoHoldsTheRunAndItsCloseButtonStartsTheRun()
+	public void TheTutorialLoopsItsDemoHoldsTheRunAndItsCloseButtonStartsTheRun()
 	{
 		Play("tutorial", 1000);
 		Animator penguin = GameObject.Find("Tutorial").GetComponentInChildren<Animator>();
@@ -120,7 +120,7 @@ public class LevelExtrasTests
 	/// <summary>tests/Scenes/boss.json: the boss waits off at x 36; the penguin passing x 3 brings it in behind at x 1; a jump trigger at x 6,
 	/// a gate trigger at x 9 that walls the gate at x 6, the banana pickup at x 11. The penguin runs on to the wall at x 20 and bounces there.</summary>
 	[Fact]
-	public void J33_TheBossChasesThePenguinJumpsWallsTheGateSlipsOnTheDroppedBananaAndCrashes()
+	public void TheBossChasesThePenguinJumpsWallsTheGateSlipsOnTheDroppedBananaAndCrashes()
 	{
 		Play("boss", 1000);
 		Boss boss = Boss.shared;

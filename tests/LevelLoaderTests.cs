@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J39: a level built from a tile file by LevelLoader.LoadLevel.</summary>
+/// <summary>A level built from a tile file by LevelLoader.LoadLevel.</summary>
 public class LevelLoaderTests
 {
 	/// <summary>A layer as LevelLoader reads it: base64 runs of (first tile as ushort, count, type).</summary>
@@ -21,7 +21,7 @@ public class LevelLoaderTests
 	}
 
 	[Fact]
-	public void J39_LoadLevelBuildsGroundObjectsAndTheStartFacingFromATileFile()
+	public void LoadLevelBuildsGroundObjectsAndTheStartFacingFromATileFile()
 	{
 		string data = TestGame.Start();
 		Level level = new GameObject("Level").AddComponent<Level>();

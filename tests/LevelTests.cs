@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Playing the sample special levels in the scene special: jobs J23-J27 and the rules they rest on.</summary>
+/// <summary>Playing the sample special levels in the scene special: the jobs and the rules they rest on.</summary>
 public class LevelTests
 {
 	/// <summary>Level 1000 runs from x 2 over ice creams, power-ups, key and souvenir to its checkpoint (x 16), a wall (x 20), the speed power-up, the gate and the goal;
@@ -42,7 +42,7 @@ public class LevelTests
 	private static bool Shown(string indicator) { return GameObject.Find("HUDCamera/RightAnchor/PowerupAnchor/" + indicator) != null; }
 
 	[Fact]
-	public void J23_TheLevelIsBuiltFromItsFileWithItsObjectsCollisionDataStarsAndTheme()
+	public void TheLevelIsBuiltFromItsFileWithItsObjectsCollisionDataStarsAndTheme()
 	{
 		Play(Run);
 		RestoreManager restore = RestoreManager.Ptr;
@@ -68,7 +68,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void J24_WStartsTheRunTapsJumpDoubleJumpAndWallJumpAndTheCameraFollowsWithParallax()
+	public void WStartsTheRunTapsJumpDoubleJumpAndWallJumpAndTheCameraFollowsWithParallax()
 	{
 		Play(Run);
 		Player player = Player.shared;
@@ -104,7 +104,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void J25_IcecreamsKeyPowerupsAndSouvenirAreCollectedTheCheckpointSavesAndTheGateRemovesPowerups()
+	public void IcecreamsKeyPowerupsAndSouvenirAreCollectedTheCheckpointSavesAndTheGateRemovesPowerups()
 	{
 		Play(Run);
 		Engine.Tap(640, 360);
@@ -138,7 +138,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void J26_TheWalkerPatrolsAndTurnsTheCannonFiresAndAStompKillsTheWalker()
+	public void TheWalkerPatrolsAndTurnsTheCannonFiresAndAStompKillsTheWalker()
 	{
 		Play(Walker);
 		Transform walker = GameObject.Find("Walrus(Clone)").transform;
@@ -163,7 +163,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void J27_ALostLifePlaysTheLifePenguinAndRespawnsAtTheCheckpointWithThePickupsSinceRestored()
+	public void ALostLifePlaysTheLifePenguinAndRespawnsAtTheCheckpointWithThePickupsSinceRestored()
 	{
 		Play(Walker);
 		Engine.Tap(640, 360);

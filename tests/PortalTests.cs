@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>J34: the portal, the special levels of the server stand-in in PortalMenu.</summary>
+/// <summary>The portal, the special levels of the server stand-in in PortalMenu.</summary>
 public class PortalTests
 {
 	/// <summary>PortalMenu with the list of levels loaded.</summary>
@@ -55,7 +55,7 @@ public class PortalTests
 	}
 
 	[Fact]
-	public void J34_PortalListsBuysAndDownloadsSpecialLevels()
+	public void PortalListsBuysAndDownloadsSpecialLevels()
 	{
 		WorldMapTests.StartMap();
 		Assert.False(Object.FindObjectOfType<Portal>().portalRoot.activeSelf);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J40: RemoteDisable (a switch in the shared config) and InternetConnectionChecker.</summary>
+/// <summary>RemoteDisable (a switch in the shared config) and InternetConnectionChecker.</summary>
 public class RemoteSwitchTests
 {
     private static GameObject Switched(string key)

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>The shop carousel, the ice-cream shop popup and the rate/like rewards: jobs J17-J19.</summary>
+/// <summary>The shop carousel, the ice-cream shop popup and the rate/like rewards.</summary>
 public class ShopTests
 {
 	/// <summary>The catalogue keeps its items (and what they knew of being bought) in a static: a new device reads them anew.</summary>
@@ -28,7 +28,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J17_ShopDragsToASkinBuysItEquipsItOnTheMapAndRefusesWithTooFewIcecreams()
+	public void ShopDragsToASkinBuysItEquipsItOnTheMapAndRefusesWithTooFewIcecreams()
 	{
 		StartMap();
 		Tap("Shop");
@@ -57,7 +57,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J18_IcecreamShopListsItsEntriesFailsToChargeRealMoneyRestoresAndCloses()
+	public void IcecreamShopListsItsEntriesFailsToChargeRealMoneyRestoresAndCloses()
 	{
 		StartMap();
 		Tap("AddIcecreams");
@@ -102,7 +102,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J19_RateYesOpensTheStorePageFlagsAndGives100Icecreams()
+	public void RateYesOpensTheStorePageFlagsAndGives100Icecreams()
 	{
 		TestGame.Start("touchTest");
 		var rate = new GameObject("RatePopup");

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>The title screen (scene mainmenu) and the credits: jobs J1-J6 and J36.</summary>
+/// <summary>The title screen (scene mainmenu) and the credits.</summary>
 public class TitleTests
 {
 	/// <summary>The title with its buttons slid in (they start below the screen).</summary>
@@ -25,7 +25,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J1_StartLogsInLoadsSavesAchievementsAndTextsAndPlaysMenuMusic()
+	public void StartLogsInLoadsSavesAchievementsAndTextsAndPlaysMenuMusic()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		string output = TestGame.RunHost("mainmenu", data, "frames 10", "dump SoundManager(Clone)");
@@ -51,7 +51,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J2_PlayShowsTheIntroTheFirstTimeAndTheMapAfter()
+	public void PlayShowsTheIntroTheFirstTimeAndTheMapAfter()
 	{
 		StartTitle();
 		Tap("Play");
@@ -67,7 +67,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J3_SoundMenuMutesAndSlidesTheVolumesAndSavesThemOnClose()
+	public void SoundMenuMutesAndSlidesTheVolumesAndSavesThemOnClose()
 	{
 		string data = StartTitle();
 		Tap("Settings");
@@ -96,7 +96,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J4_InfoPopupOpensPagesFailsToRestoreClosesAndOpensTheCredits()
+	public void InfoPopupOpensPagesFailsToRestoreClosesAndOpensTheCredits()
 	{
 		StartTitle();
 		Tap("Settings");
@@ -130,7 +130,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J5_CreditsScrollEarnTheirAchievementsAndGoBackToTheTitle()
+	public void CreditsScrollEarnTheirAchievementsAndGoBackToTheTitle()
 	{
 		TestGame.StartServer();
 		TestGame.Start("credits");
@@ -158,7 +158,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J6_FacebookOpensThePageAndEscapeQuitsAfterTryingTheExitAd()
+	public void FacebookOpensThePageAndEscapeQuitsAfterTryingTheExitAd()
 	{
 		StartTitle();
 		Tap("Facebook");
@@ -193,7 +193,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J37_ThreeFingersHeldFiveSecondsSendAMessageToSupportAndShowTheThanks()
+	public void ThreeFingersHeldFiveSecondsSendAMessageToSupportAndShowTheThanks()
 	{
 		StartTitle();
 		string message = "The game froze " + Guid.NewGuid();
@@ -217,7 +217,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void J36_TextsComeFromTheSystemLanguageThenEnglishAndAMissingKeyShowsXXXX()
+	public void TextsComeFromTheSystemLanguageThenEnglishAndAMissingKeyShowsXXXX()
 	{
 		Application.systemLanguage = SystemLanguage.Finnish;
 		try

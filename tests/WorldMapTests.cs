@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-/// <summary>The world map (scene WorldMap): jobs J9-J16 and the rules of level prices, key unlocks and the daily bonus streak.</summary>
+/// <summary>The world map (scene WorldMap): the jobs and the rules of level prices, key unlocks and the daily bonus streak.</summary>
 public class WorldMapTests
 {
 	/// <summary>A new device whose save gets the given values, then the map.</summary>
@@ -35,7 +35,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J9_EnterShowsLabelsCountsUpIcecreamsChecksAchievementsGivesTheSpecialRewardAtTheLastLevel()
+	public void EnterShowsLabelsCountsUpIcecreamsChecksAchievementsGivesTheSpecialRewardAtTheLastLevel()
 	{
 		StartMap(p =>
 		{
@@ -59,7 +59,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J10_OneFingerPansWithInertiaTwoFingersZoomAndTheMapStaysInsideItsBorders()
+	public void OneFingerPansWithInertiaTwoFingersZoomAndTheMapStaysInsideItsBorders()
 	{
 		StartMap();
 		Camera cam = Camera.main;
@@ -87,7 +87,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J11_BuyingALevelSpendsItsPriceOpensItAndSaves()
+	public void BuyingALevelSpendsItsPriceOpensItAndSaves()
 	{
 		string data = StartMap(p => LevelManager.UnlockLevel(2));
 		Tap("LevelPurchaseButton(Clone)");
@@ -120,7 +120,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J12_TappingAnOpenLevelSavesItAndRequestsItsScene()
+	public void TappingAnOpenLevelSavesItAndRequestsItsScene()
 	{
 		string data = StartMap(p => { LevelManager.UnlockLevel(2); LevelManager.SetLevelPurchased(2); });
 		Tap("Level2");
@@ -133,7 +133,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J13_BuyingALevelPackOpensItsLevels()
+	public void BuyingALevelPackOpensItsLevels()
 	{
 		StartMap(p =>
 		{
@@ -157,7 +157,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J14_BonusLevelShowsOnceItsLevelIsRatedUnlocksWithKeysAndStarts()
+	public void BonusLevelShowsOnceItsLevelIsRatedUnlocksWithKeysAndStarts()
 	{
 		StartMap(p => { for (int i = 1; i <= 3; i++) LevelManager.SetKeyForLevel(i); });
 		Assert.Equal("levelHidden", GameObject.Find("Bonus100").GetComponent<tk2dSprite>().spriteName);
@@ -186,7 +186,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J15_DailyBonusOnANewDayGivesTheDaysIcecreamsAndDayFiveOpensLevel50()
+	public void DailyBonusOnANewDayGivesTheDaysIcecreamsAndDayFiveOpensLevel50()
 	{
 		string data = StartMap(p => { p.SetInt("dailybonus_latest", Today() - 1); p.SetInt("dailybonus", 4); });
 		Assert.True(Shown("HUDCamera/DailyBonus(Clone)/Day4/Collected"));
@@ -235,7 +235,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void J16_EscapeWaitsForAnOpenPopupThenSavesAndGoesToTheTitle()
+	public void EscapeWaitsForAnOpenPopupThenSavesAndGoesToTheTitle()
 	{
 		string data = StartMap(p => LevelManager.SetRating(3, 1));
 		Tap("Unlock100");
