@@ -22,7 +22,7 @@ public class Barrel : CollidableNode
 		// The size is in pixels. Dividing by 60 gives world units, here 0.5 by about 0.37.
 		mSize = new Vector2(30f, 22f);
 
-		mSizeFloat = mSize / 60.0f;
+		mSizeFloat = mSize / intScale;
 		
 		mPosition = transform.localPosition;
 

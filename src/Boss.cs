@@ -72,7 +72,7 @@ public class Boss : CollidableNode
 		// The hitbox is 40 by 120 pixels, about 0.67 by 2 world units.
 		mSize = new Vector2(40, 120);
 
-		mSizeFloat = mSize / 60.0f;
+		mSizeFloat = mSize / intScale;
 		
 		mPosition = transform.position;
 

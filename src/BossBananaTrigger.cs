@@ -26,7 +26,7 @@ public class BossBananaTrigger : CollidableNode {
 
         mSize = new Vector2( 30.0f, 30.0f );
         // Size in pixels converted to units at 60 per unit: 30 / 60 = 0.5.
-        mSizeFloat = mSize / 60.0f;
+        mSizeFloat = mSize / intScale;
         mPosition = this.transform.localPosition;
 
         // Contains check keeps a re-run Start from registering this banana twice.
