@@ -110,7 +110,7 @@ public class AchievementManager : MonoBehaviour
 		var achievements = xml.GetNodeList("achievements>0>achievement");
 		foreach(XMLNode ach in achievements)
 		{
-			var key = new MyAchievement();
+			var achievement = new MyAchievement();
 			var nodes = ach.GetNodeList("param");
 			
 			foreach(XMLNode node in nodes)
@@ -120,36 +120,36 @@ public class AchievementManager : MonoBehaviour
 
 				if(name=="id")
 				{	
-					key.id = val;
+					achievement.id = val;
 				}
 				else if(name=="hidden")
 				{	
 					// Any value other than "true", ignoring case, leaves the achievement visible.
-					key.hidden = val.ToLower()=="true";
+					achievement.hidden = val.ToLower()=="true";
 				}
 				else if(name=="sprite")
 				{	
-					key.sprite = val;
+					achievement.sprite = val;
 				}
 				else if(name=="points")
 				{	
 					// Int32.Parse and float.Parse throw on malformed text, aborting a load that
 					// has already cleared the dictionary.
-					key.points = Int32.Parse(val);
+					achievement.points = Int32.Parse(val);
 				}
 				else if(name=="requiredValue")
 				{	
-					key.requiredValue = float.Parse(val);
+					achievement.requiredValue = float.Parse(val);
 				}
 				else if(name=="googlePlayId")
 				{	
-					key.googlePlayId = val;
+					achievement.googlePlayId = val;
 				}
 			}
 
 			// A later definition with the same id replaces the earlier one; a definition with no
 			// id param gives a null key, which throws.
-			m_achievements[key.id] = key;
+			m_achievements[achievement.id] = achievement;
 			
 		}
 

@@ -7,14 +7,14 @@ public class ActionJumpTo : BaseAction
 	Vector3 delta = Vector3.zero;
 	float height;
 
-	public ActionJumpTo(GameObject t, Vector3 delta, float height, float duration)
+	public ActionJumpTo(GameObject t, Vector3 targetTo, float height, float duration)
 	{
 		// Unlike MoveTo, the start is captured at construction.
 		originalPosition = t.transform.localPosition;
 		target = t;
 		this.duration = duration;
 		// The target position is stored as an offset from the start.
-		this.delta = delta - originalPosition;
+		this.delta = targetTo - originalPosition;
 		this.height = height;
 	}
 

@@ -34,7 +34,7 @@ public class Boss : CollidableNode
 
 	public float enemySpeed = 2.33f;
 
-	float canJump = 0;
+	float jumpCooldown = 0;
 
 	bool started = false;
 
@@ -97,7 +97,7 @@ public class Boss : CollidableNode
 	}
 
 	public bool CanJump() {
-		return canJump <= 0;
+		return jumpCooldown <= 0;
 	}
 
 	public void Reset() {
@@ -107,7 +107,7 @@ public class Boss : CollidableNode
 
 		Debug.Log("Boss reset!");
 
-		canJump = 0;
+		jumpCooldown = 0;
 
 		bossAnimator.Play("idle");
 		status = BossStatus.IDLE;
@@ -195,8 +195,8 @@ public class Boss : CollidableNode
 				mVelocity.x = Mathf.Lerp(enemySpeed * mDirection, 0, stopTimer * 0.4f);
 			}
 
-			if(canJump > 0)
-				canJump -= DeltaTime.time;
+			if(jumpCooldown > 0)
+				jumpCooldown -= DeltaTime.time;
 			
 
 			Gravity();
@@ -264,9 +264,7 @@ public class Boss : CollidableNode
 					// and run state.
 					Reset();
 
-					Vector3 pos = bt.pos;
-
-					transform.position = pos;
+					transform.position = bt.pos;
 					mDirection = (int)Player.shared.GetDirection();
 					mVelocity = new Vector2(enemySpeed * mDirection, 0);
 
@@ -328,10 +326,10 @@ public class Boss : CollidableNode
 		mDirection = dir;
 		mVelocity.x = mDirection * enemySpeed;
 
-		Vector3 pos = bossAnimator.gameObject.transform.localScale;
+		Vector3 scale = bossAnimator.gameObject.transform.localScale;
 		// 1.55 is the art scale. Its sign mirrors the sprite to face the direction of travel.
-		pos.x = mDirection * 1.55f;
-		bossAnimator.gameObject.transform.localScale = pos;
+		scale.x = mDirection * 1.55f;
+		bossAnimator.gameObject.transform.localScale = scale;
 	}
 
 	void Slide() {
@@ -340,7 +338,7 @@ public class Boss : CollidableNode
 			ParticleManager.Smoke.JumpEffect(new Vector3(mPosition.x + mSizeFloat.x * 0.5f + xCollisionSide * mSizeFloat.x * 1.2f, mPosition.y, mPosition.z), (90 * mDirection));
 
 			// After touching a wall the boss must slide for 0.15 seconds before it can jump away.
-			canJump = 0.15f;
+			jumpCooldown = 0.15f;
 			status = BossStatus.WALLSLIDE;
 
 			bossAnimator.Play("slide");
