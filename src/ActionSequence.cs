@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public class ActionSequence : BaseAction 
 {
 	// Core Variables
-	float previousElapsed;
+	float headStartElapsed;
 	float prevElapsed;
 	public List <BaseAction> actions = new List<BaseAction>();
 	
@@ -31,16 +31,16 @@ public class ActionSequence : BaseAction
 		{
 			// This is the head action's own progress. With the example above, at 1.5 s elapsed the
 			// second child is at (1.5 - 1) / 2 = 0.25.
-			float t1 = (elapsed - previousElapsed) / actions[0].duration;
+			float headProgress = (elapsed - headStartElapsed) / actions[0].duration;
 						
 			// The child gets only this frame's share of time, because the sequence's elapsed is
 			// cumulative.
 			actions[0].Tick(elapsed - prevElapsed);
 			// A tolerance of 0.999 absorbs float drift, so a child still ends even if its progress
 			// never hits exactly 1.
-			if(t1 >= 0.999f)
+			if(headProgress >= 0.999f)
 			{
-				previousElapsed += actions[0].duration;
+				headStartElapsed += actions[0].duration;
 				// Forces the final state before removal, so the child always ends on progress 1.
 				actions[0].Update(1);
 				actions.RemoveAt(0);

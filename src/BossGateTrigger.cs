@@ -15,10 +15,10 @@ public class BossGateTrigger : MonoBehaviour {
 	void Update () {
         Vector2 size = GetComponent<BoxCollider2D>().size;
         // Rect is centred on the transform, using the BoxCollider2D size only, not its offset.
-        Rect mRect = new Rect( transform.position.x - size.x * 0.5f, transform.position.y - size.y * 0.5f, size.x, size.y );
+        Rect triggerRect = new Rect( transform.position.x - size.x * 0.5f, transform.position.y - size.y * 0.5f, size.x, size.y );
         BossStatus status = Boss.shared.GetStatus();
         Rect bossRect = Boss.shared.GetRect();
-        if( mRect.Overlaps( bossRect ) ) {
+        if( triggerRect.Overlaps( bossRect ) ) {
             // Deactivating stops further Update calls, so CreateWall runs once.
             gameObject.SetActive( false );
             Boss.shared.CreateWall( gate );

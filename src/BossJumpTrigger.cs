@@ -16,7 +16,7 @@ public class BossJumpTrigger : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         Vector2 size = GetComponent<BoxCollider2D>().size;
-        Rect mRect = new Rect( transform.position.x - size.x * 0.5f, transform.position.y - size.y * 0.5f, size.x, size.y );
+        Rect triggerRect = new Rect( transform.position.x - size.x * 0.5f, transform.position.y - size.y * 0.5f, size.x, size.y );
         BossStatus status = Boss.shared.GetStatus();
 
         // Skips when the boss cannot jump, leaving the trigger active to fire later.
@@ -26,7 +26,7 @@ public class BossJumpTrigger : MonoBehaviour {
 
         if( status == BossStatus.WALLSLIDE || status == BossStatus.RUN ) {
             Rect bossRect = Boss.shared.GetRect();
-            if (mRect.Overlaps( bossRect ) ) {
+            if (triggerRect.Overlaps( bossRect ) ) {
                 Boss.shared.Jump( jumpTime, startVelocity );
                 // Deactivated after firing so the jump is not repeated.
                 gameObject.SetActive( false );

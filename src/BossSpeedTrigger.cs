@@ -15,10 +15,10 @@ public class BossSpeedTrigger : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         Vector2 size = GetComponent<BoxCollider2D>().size;
-        Rect mRect = new Rect( transform.position.x - size.x * 0.5f, transform.position.y - size.y * 0.5f, size.x, size.y );
+        Rect triggerRect = new Rect( transform.position.x - size.x * 0.5f, transform.position.y - size.y * 0.5f, size.x, size.y );
         BossStatus status = Boss.shared.GetStatus();
         Rect bossRect = Boss.shared.GetRect();
-        if( mRect.Overlaps( bossRect ) ) {
+        if( triggerRect.Overlaps( bossRect ) ) {
             Boss.shared.SetSpeed( targetSpeed );
             // Deactivation makes this fire only once until reactivated.
             gameObject.SetActive(false);
