@@ -94,8 +94,7 @@ public class BoxCrab : BaseEnemy {
         if ( mState == EnemyState.WALK ) {
             transform.position += new Vector3( mVelocity, 0.0f, 0.0f ) * DeltaTime.time;
 
-            Vector2 nextPos;
-            nextPos = new Vector2();
+            Vector2 nextPos = new Vector2();
             // Probe point is the leading edge: half the box width ahead in the walk direction.
             nextPos.x = transform.position.x + mDirection * mRect.width * 0.5f;
             nextPos.y = transform.position.y;

@@ -86,15 +86,14 @@ public class BubbleShooter : BaseEnemy {
     }
 
     Bubble GetBullet() {
-        Bubble obj = null;
-        obj = bubbles[currentBubble];
+        Bubble bubble = bubbles[currentBubble];
         ++currentBubble;
         // Wraps after five, so a sixth throw reuses the first bubble even if it is still flying.
         if ( currentBubble >= bubbleCount ) {
             currentBubble = 0;
         }
 
-        return obj;
+        return bubble;
     }
 
     // Update is called once per frame

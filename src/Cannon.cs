@@ -98,8 +98,7 @@ public class Cannon : BaseEnemy {
     }
 
     CannonBullet GetBullet() {
-        CannonBullet bullet = null;
-        bullet = bullets[currentBullet];
+        CannonBullet bullet = bullets[currentBullet];
         ++currentBullet;
         // Wraps at bulletCount, so the pool array size and this count must stay equal.
         if ( currentBullet >= bulletCount ) {

@@ -729,9 +729,8 @@ public class CloudPlayerPrefs : MonoBehaviour
                 {
                     // Each value sits in its own byte array, so reading starts again at offset 0
                     // instead of using the shared bi.
-                    int tmp;
-                    tmp = 0;
-                    float value = ReadFloat(entry.Value, ref tmp);
+                    int offset = 0;
+                    float value = ReadFloat(entry.Value, ref offset);
                     floats.Add(entry.Key, value);
                 }
 
@@ -739,9 +738,8 @@ public class CloudPlayerPrefs : MonoBehaviour
                 Dictionary<string, byte[]> intBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in intBytes)
                 {
-                    int tmp;
-                    tmp = 0;
-                    int value = ReadInt(entry.Value, ref tmp);
+                    int offset = 0;
+                    int value = ReadInt(entry.Value, ref offset);
                     ints.Add(entry.Key, value);
                 }
 
@@ -757,8 +755,8 @@ public class CloudPlayerPrefs : MonoBehaviour
                 Dictionary<string, byte[]> floatListBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in floatListBytes)
                 {
-                    int tmp = 0;
-                    List<float> value = GetFloatListFromBytes(entry.Value, ref tmp);
+                    int offset = 0;
+                    List<float> value = GetFloatListFromBytes(entry.Value, ref offset);
                     floatList.Add(entry.Key, value);
                 }
 
@@ -766,8 +764,8 @@ public class CloudPlayerPrefs : MonoBehaviour
                 Dictionary<string, byte[]> intListBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in intListBytes)
                 {
-                    int tmp = 0;
-                    List<int> value = GetIntListFromBytes(entry.Value, ref tmp);
+                    int offset = 0;
+                    List<int> value = GetIntListFromBytes(entry.Value, ref offset);
                     intList.Add(entry.Key, value);
                 }
 
@@ -775,8 +773,8 @@ public class CloudPlayerPrefs : MonoBehaviour
                 Dictionary<string, byte[]> stringListBytes = GetDictionary(bytes, ref bi);
                 foreach (var entry in stringListBytes)
                 {
-                    int tmp = 0;
-                    List<string> value = GetStringListFromBytes(entry.Value, ref tmp);
+                    int offset = 0;
+                    List<string> value = GetStringListFromBytes(entry.Value, ref offset);
                     stringList.Add(entry.Key, value);
                 }
 
@@ -1081,8 +1079,7 @@ public class CloudPlayerPrefs : MonoBehaviour
         {
             int bi = 0;
             string savedWith = ReadString(bytes, ref bi, name.Length);
-            bool result = savedWith == name;
-            return result;
+            return savedWith == name;
         }
         return false;
     }
