@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public static class Initializer
 {
-    static bool logging;
+    static bool loggingIn;
 
     static bool firstSocialInit = true;
 
@@ -18,7 +18,7 @@ public static class Initializer
     {
         InitUnibill(OnUnibillInit);
 
-        if (!logging && PlayerPrefs.GetInt("social_login", 1) == 1)
+        if (!loggingIn && PlayerPrefs.GetInt("social_login", 1) == 1)
         {
             InitSocial(delegate(bool success)
             {
@@ -57,7 +57,7 @@ public static class Initializer
 
     public static void InitSocial(Action<bool> callback)
     {
-        if (logging)
+        if (loggingIn)
         {
             Debug.LogError("already logging in...");
             return;
@@ -78,10 +78,10 @@ public static class Initializer
 
         if (!Social.localUser.authenticated)
         {
-            logging = true;
+            loggingIn = true;
             Social.localUser.Authenticate(delegate(bool success)
             {
-                logging = false;
+                loggingIn = false;
                 PlayerPrefs.SetInt("social_login", success ? 1 : 0);
                 PlayerPrefs.Save();
                 callback(success);

@@ -47,15 +47,15 @@ public class LevelFailed : MonoBehaviour {
 		if (Player.shared.hitCheckpoint){
 			pen = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/ContinuePenguin"), Vector3.zero, Quaternion.identity);
 			pen.transform.parent = transform;
-			Vector3 vv = pen.transform.localPosition;
-			vv.z = 0;
-			pen.transform.localPosition = vv;
+			Vector3 pos = pen.transform.localPosition;
+			pos.z = 0;
+			pen.transform.localPosition = pos;
 		} else {
 			pen = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/SadPenguin"), Vector3.zero, Quaternion.identity);
 			pen.transform.parent = transform;
-			Vector3 vv = pen.transform.localPosition;
-			vv.z = 0;
-			pen.transform.localPosition = vv;	
+			Vector3 pos = pen.transform.localPosition;
+			pos.z = 0;
+			pen.transform.localPosition = pos;	
 		}
 		
 		// Anchors are repositioned after the screen moved under the camera so they use its final

@@ -181,7 +181,7 @@ public static class LevelLoader {
 						
 						if (tileType == 2 && instances > 1){
 							int id = tileType;
-							float xx = 0;
+							float offsetX = 0;
 							for (int x=0;x<instances;x++)
 							{
 								// calculate position
@@ -196,7 +196,7 @@ public static class LevelLoader {
 									lData[(int)positionX+3, (int)positionY] = (byte)tileType;
 									lData[(int)positionX+4, (int)positionY] = (byte)tileType;
 									id = 133;
-									xx = 2;
+									offsetX = 2;
 									x+=4;
 								} else if (x+3 < instances) {
 									lData[(int)positionX, (int)positionY] = (byte)tileType;
@@ -204,32 +204,32 @@ public static class LevelLoader {
 									lData[(int)positionX+2, (int)positionY] = (byte)tileType;
 									lData[(int)positionX+3, (int)positionY] = (byte)tileType;
 									id = 132;
-									xx = 1.5f;
+									offsetX = 1.5f;
 									x+=3;
 								} else if (x+2 < instances) {
 									lData[(int)positionX, (int)positionY] = (byte)tileType;
 									lData[(int)positionX+1, (int)positionY] = (byte)tileType;
 									lData[(int)positionX+2, (int)positionY] = (byte)tileType;
 									id = 131;
-									xx = 1;
+									offsetX = 1;
 									x+=2;
 								} else if (x+1 < instances) {
 									lData[(int)positionX, (int)positionY] = (byte)tileType;
 									lData[(int)positionX+1, (int)positionY] = (byte)tileType;
 									id = 130;
-									xx = 0.5f;
+									offsetX = 0.5f;
 									x++;
 								} else {
 									lData[(int)positionX, (int)positionY] = (byte)tileType;
 									id = tileType;
-									xx = 0;
+									offsetX = 0;
 								}
 								
 								
 								tk2dBatchedSprite spriteBatch = new tk2dBatchedSprite();
 								spriteBatch.spriteCollection = collection;
 								spriteBatch.spriteId = spriteLookup[id];
-								spriteBatch.relativeMatrix.SetTRS(new Vector3(positionX + 0.5f + xx, positionY + 0.5f, layerDepth), Quaternion.identity, Vector3.one);
+								spriteBatch.relativeMatrix.SetTRS(new Vector3(positionX + 0.5f + offsetX, positionY + 0.5f, layerDepth), Quaternion.identity, Vector3.one);
 								sprites.Add(spriteBatch);
 							}
 						} else {
