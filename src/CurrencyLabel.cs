@@ -8,6 +8,6 @@ public class CurrencyLabel : MonoBehaviour
 {
 	void Update()
 	{
-		GetComponent<TextMeshPro>().text = CloudPlayerPrefs.Ptr().GetInt("icecreams", 500).ToString();
+		GetComponent<TextMeshPro>().text = CloudPlayerPrefs.Ptr().GetInt("icecreams", CloudPlayerPrefs.DefaultIcecreams).ToString();
 	}
 }

@@ -44,7 +44,7 @@ public class DailyBonusItem : MonoBehaviour
 
 		// Adds to the same balance as the continue cost, with the same default of 500 for a player
 		// with no saved count.
-		int ic = CloudPlayerPrefs.Ptr().GetInt("icecreams", 500);
+		int ic = CloudPlayerPrefs.Ptr().GetInt("icecreams", CloudPlayerPrefs.DefaultIcecreams);
 
 		ic += giveIcecreams;
 		
