@@ -25,8 +25,6 @@ public class EaseElasticOutAction : BaseAction
 	
 	public override void Update(float time)
 	{		
-		float newT = 0;
-		newT = Mathf.Pow(2, -10 * time) * Mathf.Sin((time-s)*Mathf.PI*2 / mPeriod) + 1;
-		innerAction.Update(newT);
+		innerAction.Update(Mathf.Pow(2, -10 * time) * Mathf.Sin((time-s)*Mathf.PI*2 / mPeriod) + 1);
 	}
 }
