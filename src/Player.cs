@@ -178,8 +178,7 @@ public class Player : CollidableNode       {
 		if (DoubleJump) {
 			DoubleJump = false;
 			PowerupRemove removeEffect = this.RemovePowerupEffect(PowerupType.DOUBLEJUMP).GetComponent<PowerupRemove>();
-			Vector2 forceToApply;
-			forceToApply = new Vector2();
+			Vector2 forceToApply = new Vector2();
 			// The dropped icon is thrown up and backwards, opposite to the heading direction.
 			forceToApply.x = UnityEngine.Random.Range(0.5f, 1.5f) * -Player.shared.GetDirection();
 			forceToApply.y = UnityEngine.Random.Range(6, 8);
@@ -189,8 +188,7 @@ public class Player : CollidableNode       {
 		if (Player.SpeedAdd > 0) {
 			Player.SpeedAdd = 0;
 			PowerupRemove removeEffect = this.RemovePowerupEffect(PowerupType.SPEED).GetComponent<PowerupRemove>();
-			Vector2 forceToApply;
-			forceToApply = new Vector2();
+			Vector2 forceToApply = new Vector2();
 			forceToApply.x = UnityEngine.Random.Range(2f, 3f) * -Player.shared.GetDirection();
 			forceToApply.y = UnityEngine.Random.Range(9, 11);
 			removeEffect.AddForce(forceToApply);
@@ -263,8 +261,7 @@ public class Player : CollidableNode       {
 	 void LoadSprite () {
 		Resources.UnloadUnusedAssets();
 
-		Inapp selected = null;
-		selected = Inapp.GetEquippedInapp();
+		Inapp selected = Inapp.GetEquippedInapp();
 		
 		string atlasName = "DefaultPenguin";
 		// Falls back to the DefaultPenguin prefab when no skin is equipped.
@@ -585,8 +582,7 @@ public class Player : CollidableNode       {
 	 override protected void AfterYCollision() {
 		if (mState != PlayerState.GROUNDED && mState != PlayerState.DEAD) {
 			// Tells the enemy check whether the player is moving downward.
-			var current = mVelocity.y < 0;
-			RestoreManager.Ptr.CheckEnemies (current);
+			RestoreManager.Ptr.CheckEnemies (mVelocity.y < 0);
 		}
 	}
 	
