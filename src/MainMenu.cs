@@ -197,7 +197,7 @@ public class MainMenu : MonoBehaviour
 			bool somethingChanged = false;
 			// Counts legacy levels that held a key. Keys for owned bundles are subtracted further
 			// down.
-			int keysWillWas = 0;
+			int keysUsable = 0;
 
 			
 			XMLNode rootNode = XMLParser.Parse(xml);
@@ -219,7 +219,7 @@ public class MainMenu : MonoBehaviour
 				int maxUnlockedLevel = 0;
 				foreach(XMLNode n in userDataLevels)
 				{
-					int Nn = int.Parse(n.GetValue("@n"));
+					int levelNumber = int.Parse(n.GetValue("@n"));
 					int rating = int.Parse(n.GetValue("@rating"));
 					int key = int.Parse(n.GetValue("@key"));
 					int purchased = 1;
@@ -229,20 +229,20 @@ public class MainMenu : MonoBehaviour
 
 					if (key > 0)
 					{
-						keysWillWas++;
+						keysUsable++;
 					}
 
 					// The highest level number seen, so the next one can be unlocked after the
 					// loop.
-					if (Nn > maxUnlockedLevel)
+					if (levelNumber > maxUnlockedLevel)
 					{
-						maxUnlockedLevel = Nn;
+						maxUnlockedLevel = levelNumber;
 					}
 					
-					CloudPlayerPrefs.Ptr().SetInt ("locked" + Nn, locked);
-					CloudPlayerPrefs.Ptr ().SetInt("rating" + Nn, rating);
-					CloudPlayerPrefs.Ptr ().SetInt("key" + Nn, key);
-					CloudPlayerPrefs.Ptr ().SetInt("purchased" + Nn, purchased);
+					CloudPlayerPrefs.Ptr().SetInt ("locked" + levelNumber, locked);
+					CloudPlayerPrefs.Ptr ().SetInt("rating" + levelNumber, rating);
+					CloudPlayerPrefs.Ptr ().SetInt("key" + levelNumber, key);
+					CloudPlayerPrefs.Ptr ().SetInt("purchased" + levelNumber, purchased);
 					
 					somethingChanged = true;
 				}
@@ -301,29 +301,29 @@ public class MainMenu : MonoBehaviour
 			// Owned bundles 100 to 600 consume 3, 5, 8, 10, 12 and 15 keys. For example, 20 keys
 			// with bundles 100 and 200 leaves 12. The result is clamped at 0 below.
 			if (LevelManager.IsLevelPurchased (100))
-				keysWillWas -= 3;
+				keysUsable -= 3;
 			
 			if (LevelManager.IsLevelPurchased (200))
-				keysWillWas -= 5;
+				keysUsable -= 5;
 			
 			if (LevelManager.IsLevelPurchased (300))
-				keysWillWas -= 8;
+				keysUsable -= 8;
 			
 			if (LevelManager.IsLevelPurchased (400))
-				keysWillWas -= 10;
+				keysUsable -= 10;
 
 			if (LevelManager.IsLevelPurchased (500))
-				keysWillWas -= 12;
+				keysUsable -= 12;
 
 			if (LevelManager.IsLevelPurchased (600))
-				keysWillWas -= 15;
+				keysUsable -= 15;
 			
-			if (keysWillWas < 0)
-				keysWillWas = 0;
+			if (keysUsable < 0)
+				keysUsable = 0;
 			
 			LevelManager.ConvertUnlockedLevelsToPurchased();
 
-			CloudPlayerPrefs.Ptr ().SetInt("keysUsable", keysWillWas);
+			CloudPlayerPrefs.Ptr ().SetInt("keysUsable", keysUsable);
 
 			// Persists the result, so the whole migration is written in one save.
 			CloudPlayerPrefs.Ptr().Save (true);
