@@ -22,12 +22,12 @@ public class MultiKeyDictionary<T1, T2, T3> : Dictionary<T1,Dictionary<T2, T3>> 
     /// Checks both levels without creating entries, unlike the indexer.
     /// </summary>
     public bool ContainsKey (T1 key1, T2 key2) {
-        Dictionary<T2,T3> ad;
-        this.TryGetValue(key1,out ad);
-        if (ad == null) {
+        Dictionary<T2,T3> inner;
+        this.TryGetValue(key1,out inner);
+        if (inner == null) {
             return false;
         }
-        return ad.ContainsKey(key2);
+        return inner.ContainsKey(key2);
     }
 
 

@@ -347,9 +347,9 @@ public class ScoreMenu : MonoBehaviour {
 
     public void PurchasePopup()
     {
-        GameObject popup = Resources.Load<GameObject>("Prefabs/Popups/ShopPopup");
-        GameObject _pop = UnityEngine.Object.Instantiate<GameObject>(popup);
-        Popup pop = _pop.GetComponent<Popup>();
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Popups/ShopPopup");
+        GameObject popupObject = UnityEngine.Object.Instantiate<GameObject>(prefab);
+        Popup pop = popupObject.GetComponent<Popup>();
         pop.cam = this.GetComponent<Camera>();
     }
 
