@@ -140,10 +140,10 @@ public class VelviTix : MonoBehaviour {
                 Debug.LogError("Assets/Resources/VelviTix/VelviTix.prefab could not be located.");
                 return null;
             }
-            GameObject obj = (GameObject)GameObject.Instantiate(infogetter);
+            GameObject instance = (GameObject)GameObject.Instantiate(infogetter);
 			// If the component is absent ptr stays null, so the next call instantiates the prefab
 			// again.
-			ptr = (VelviTix)obj.GetComponent<VelviTix> ();
+			ptr = instance.GetComponent<VelviTix> ();
             if (ptr == null) {
                 Debug.LogError("VelviTix Component not found in Assets/Resources/VelviTix/VelviTix.prefab");
             }
@@ -291,7 +291,7 @@ public class VelviTix : MonoBehaviour {
         parameters["w"] = width;
         parameters["h"] = height;
         // Sends the platform language as its enum number, not its name.
-        parameters["lang"] = (int) (SystemLanguage) Application.systemLanguage;
+        parameters["lang"] = (int) Application.systemLanguage;
 
 
         string url = GetBackendURL("crosspromo/requestAd.php");

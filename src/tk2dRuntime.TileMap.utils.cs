@@ -84,15 +84,15 @@ public class VisibilityManager : MonoBehaviour
 
 	void GetStaticColliders()
 	{
-		List<GameObject> controllers = RestoreManager.Ptr.GetStaticColliders();
+		List<GameObject> staticColliders = RestoreManager.Ptr.GetStaticColliders();
 
-		for(int i = 0; i < controllers.Count; i++)
+		for(int i = 0; i < staticColliders.Count; i++)
 		{
 			// Activated for a moment so the children's renderer bounds can be read, then turned
 			// off again; Update brings them back once on screen.
-			controllers[i].SetActive(true);
+			staticColliders[i].SetActive(true);
 
-			Vector3 location = controllers[i].transform.position;
+			Vector3 location = staticColliders[i].transform.position;
 			// Cast truncates toward zero, so -0.5 maps to cell 0; positions outside the level are
 			// logged and left out.
 			int cellX = (int)(location.x/gridWidth);
@@ -101,7 +101,7 @@ public class VisibilityManager : MonoBehaviour
 			if(cellX >= 0 && cellY >= 0 && cellX < gridSizeX && cellY < gridSizeY)
 			{
 				CellObject cell = new CellObject();
-				cell.gameObject = controllers[i];
+				cell.gameObject = staticColliders[i];
 				cell.type = CellObjectType.STATIC_COLLIDER;
 				// Unit box at the pivot, grown to take in every child renderer.
 				cell.bounds = new Bounds(cell.gameObject.transform.position, Vector3.one);
@@ -113,14 +113,14 @@ public class VisibilityManager : MonoBehaviour
 				}
 				cell.rect = new Rect(cell.bounds.min.x, cell.bounds.min.y, Mathf.Abs(cell.bounds.extents.x*2),Mathf.Abs(cell.bounds.extents.y*2));
 				cell.collider = cell.gameObject.GetComponent<StaticCollider>();
-				objectGrid[(int)cellX, (int)cellY].Add(cell);
+				objectGrid[cellX, cellY].Add(cell);
 			}
 			else
 			{
 				Debug.Log("static collider out of bounds!");
 			}
 
-			controllers[i].SetActive(false);
+			staticColliders[i].SetActive(false);
 		}		
 	}
 
@@ -150,7 +150,7 @@ public class VisibilityManager : MonoBehaviour
 				}
 				cell.rect = new Rect(cell.bounds.min.x, cell.bounds.min.y, Mathf.Abs(cell.bounds.extents.x*2),Mathf.Abs(cell.bounds.extents.y*2));
 				cell.collectable = cell.gameObject.GetComponent<Collectable>();
-				objectGrid[(int)cellX, (int)cellY].Add(cell);
+				objectGrid[cellX, cellY].Add(cell);
 			}
 			else
 			{
