@@ -101,8 +101,8 @@ public class Slider : MonoBehaviour
         Vector3 pos = Camera.main.ScreenToWorldPoint((Vector3)t.position);
         float x = pos.x - transform.position.x;
         // Inverse of SetValue's mapping; touches past either end are clamped there.
-        float i = (x/(sliderWidth/60.0f)) + 0.5f;
-        SetValue(i);
+        float newValue = (x/(sliderWidth/60.0f)) + 0.5f;
+        SetValue(newValue);
     }
 
 	public void CheckButtonSprite()

@@ -27,8 +27,8 @@ public class Souvenier : Collectable {
             this.action = new EaseSineOutAction(moveTo);
 
             // Achievement ids are offset by 140, so a type with value 3 maps to "SOUVENIER_143".
-            int num = 140+(int)(mType);
-            if (AchievementManager.Ptr().GetAchievement("SOUVENIER_" + num.ToString()).IsCompleted()){
+            int achievementNumber = 140+(int)(mType);
+            if (AchievementManager.Ptr().GetAchievement("SOUVENIER_" + achievementNumber.ToString()).IsCompleted()){
                 // Already owned souvenirs are drawn at half alpha.
                 sprite.GetComponent<tk2dSprite>().color = new Color(1,1,1, 0.5f);
             }
@@ -78,10 +78,10 @@ public class Souvenier : Collectable {
         ParticleManager.Sparkle.KeyEffect(transform.position);
         SoundManager.Ptr().KeySound();
 
-        int num = 140 + (int)(mType);
+        int achievementNumber = 140 + (int)(mType);
         // The id must use the same 140 offset as Start, or the dimming and the unlock will refer
         // to different achievements.
-        AchievementManager.Ptr().GetAchievement("SOUVENIER_" + num.ToString()).Complete(true);
+        AchievementManager.Ptr().GetAchievement("SOUVENIER_" + achievementNumber.ToString()).Complete(true);
     }
 
 }

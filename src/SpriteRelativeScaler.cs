@@ -16,12 +16,12 @@ public class SpriteRelativeScaler : MonoBehaviour {
 		tk2dSprite sprite = this.GetComponent<tk2dSprite>();
 		
 		float xWidth = sprite.GetBounds().size.x;
-		float yDepth = sprite.GetBounds().size.y;
+		float yHeight = sprite.GetBounds().size.y;
 		
 		
 	    // For example, with orthographicSize 5 the view is 10 units tall; a sprite 4 units tall
 	    // gets a scale of 2.5.
-	    float heightScale = screenHeight / yDepth;
+	    float heightScale = screenHeight / yHeight;
 		
 		
 		// If height-fit scaling leaves the sprite too narrow, it is scaled to fit the width
