@@ -107,9 +107,9 @@ public class TrophyRoom : MonoBehaviour {
     void ShowCustomAchievementUI()
     {
         // Centers the camera before showing the menu, since scrolling is frozen while it is open.
-        Vector3 startPos = transform.localPosition;
-        startPos.x = 0;
-        transform.localPosition = startPos;
+        Vector3 centerPos = transform.localPosition;
+        centerPos.x = 0;
+        transform.localPosition = centerPos;
         achievementButton.SetActive(false);
         title.SetActive(false);
         achievementMenu.SetActive(true);

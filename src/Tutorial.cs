@@ -549,11 +549,11 @@ public class Tutorial : MonoBehaviour
 		penguin.transform.localScale = Vector3.one;
 
 		// Falls back to the "DefaultPenguin" skin when no equipped purchase is returned.
-		GameObject original = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/PlayerSkins/" + atlas))as GameObject;
-		original.transform.parent = penguin.transform;
-		original.transform.localPosition = new Vector3(0.0f, -0.24f, -0.1f);
-		original.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
-		penguinAnimator = original.GetComponent<Animator>();
+		GameObject skin = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/PlayerSkins/" + atlas))as GameObject;
+		skin.transform.parent = penguin.transform;
+		skin.transform.localPosition = new Vector3(0.0f, -0.24f, -0.1f);
+		skin.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
+		penguinAnimator = skin.GetComponent<Animator>();
 		penguinAnimator.Play("hopAnim");
 	}
 
@@ -630,10 +630,10 @@ public class Tutorial : MonoBehaviour
 	/// </summary>
 	void UpdateGround(float speed)
 	{
-		float renderPosition = 7.2f;
+		float loopLength = 7.2f;
 		if(tutorialID == 2)
 		{
-			renderPosition = 10;
+			loopLength = 10;
 		}
 
 		for(int i = 0; i < groundParts.Count; i++)
@@ -642,7 +642,7 @@ public class Tutorial : MonoBehaviour
 			
 			if(groundParts[i].localPosition.x < 0.0f)
 			{
-				groundParts[i].localPosition += new Vector3(renderPosition, 0.0f, 0.0f);	
+				groundParts[i].localPosition += new Vector3(loopLength, 0.0f, 0.0f);	
 			}
 		}
 	}

@@ -145,9 +145,9 @@ public class WorldCameraController : MonoBehaviour
 		for(int i = 0; i < bonusTransforms.GetLength(0); i++)
 		{
 			// fromLevelNumber is 1-based, so subtract one to index levelTransforms.
-			int fromLevelNumber = bonusTransforms[i].GetComponent<BonusButton>().fromLevelNumber - 1;
+			int fromLevelIndex = bonusTransforms[i].GetComponent<BonusButton>().fromLevelNumber - 1;
 
-			Vector2 diff = new Vector2(levelTransforms[fromLevelNumber].localPosition.x - bonusTransforms[i].localPosition.x, levelTransforms[fromLevelNumber].localPosition.y - bonusTransforms[i].localPosition.y);
+			Vector2 diff = new Vector2(levelTransforms[fromLevelIndex].localPosition.x - bonusTransforms[i].localPosition.x, levelTransforms[fromLevelIndex].localPosition.y - bonusTransforms[i].localPosition.y);
 			float z = Mathf.Atan2(-diff.x, diff.y);
 			float dist = Mathf.Sqrt(diff.x * diff.x + diff.y * diff.y);			
 			tmp = new tk2dBatchedSprite();
