@@ -284,7 +284,7 @@ public class MainMenu : MonoBehaviour
 				int count = int.Parse(icecreamsNode.GetValue ("@count"));
 				// The legacy count is taken only if it beats the current balance, which defaults
 				// to 500. Currency is never lowered here.
-				if (count > CloudPlayerPrefs.Ptr ().GetInt ("icecreams", 500))
+				if (count > CloudPlayerPrefs.Ptr ().GetInt ("icecreams", CloudPlayerPrefs.DefaultIcecreams))
 				{			
 					CloudPlayerPrefs.Ptr ().SetInt ("icecreams", count);
 					somethingChanged = true;

@@ -173,10 +173,8 @@ public class ParticleManager : MonoBehaviour {
 		float v;
 		float x;
 		float y;
-		// The names are swapped: s holds the cosine and c the sine, and the rotation below is
-		// written with that swap in mind.
-		float s = Mathf.Cos(rotation*Mathf.Deg2Rad);
-		float c = Mathf.Sin(rotation*Mathf.Deg2Rad);
+		float cos = Mathf.Cos(rotation*Mathf.Deg2Rad);
+		float sin = Mathf.Sin(rotation*Mathf.Deg2Rad);
 		float size;
 		
 		Vector3 vel = Vector3.zero;
@@ -196,10 +194,10 @@ public class ParticleManager : MonoBehaviour {
 			// being turned to the jump angle.
 			x = Mathf.Cos(r) * v * 1.3f;
 			y = Mathf.Sin(r) * v * 0.3f;
-			// Rotates (x, y) by `rotation` degrees, using s = cos and c = sin; at rotation 90 an
-			// x-only velocity becomes a y-only one.
-			vel.x = x*s - y*c;
-			vel.y = x*c + y*s;
+			// Rotates (x, y) by `rotation` degrees; at rotation 90 an x-only velocity becomes a
+			// y-only one.
+			vel.x = x*cos - y*sin;
+			vel.y = x*sin + y*cos;
 			p.position = position;
 			p.velocity = vel;
 			p.startLifetime = p.lifetime = 0.5f;

@@ -92,7 +92,7 @@ public class Player : CollidableNode       {
 		shared = this;
 
 		mSize = new Vector2 (20f, 36f);
-		mSizeFloat = mSize / 60f;
+		mSizeFloat = mSize / intScale;
 
 		LoadSprite ();
 		InitMask();

@@ -26,7 +26,7 @@ public class ThankYouPopup : MonoBehaviour {
 		if (changeIcecreams){
 			
 			// 500 is the balance used when no value has been saved yet.
-			int currentIce = CloudPlayerPrefs.Ptr().GetInt("icecreams",500);
+			int currentIce = CloudPlayerPrefs.Ptr().GetInt("icecreams", CloudPlayerPrefs.DefaultIcecreams);
 			CloudPlayerPrefs.Ptr().SetInt("icecreams",currentIce + icecreamCount);
 			// Saves at once so the credit survives if the game closes while the popup is open.
 			CloudPlayerPrefs.Ptr().Save(false);

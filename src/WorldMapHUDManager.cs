@@ -114,7 +114,7 @@ public class WorldMapHUDManager : MonoBehaviour
 			totalTime = 0.565f + Mathf.Clamp(Icecream.SessionIcecreams, 0, 30) / 15f;
 			progressStart = 0.565f;
 			icecreamTimer = new Timer(totalTime);
-			totalIcecreams = CloudPlayerPrefs.Ptr().GetInt("icecreams", 500);
+			totalIcecreams = CloudPlayerPrefs.Ptr().GetInt("icecreams", CloudPlayerPrefs.DefaultIcecreams);
 			// The label starts from the balance before this session's earnings, never below zero.
 			startIcecreams = Mathf.Clamp(totalIcecreams - Icecream.SessionIcecreams, 0, totalIcecreams);
 			// Cleared so returning to the map does not replay the animation.
@@ -184,7 +184,7 @@ public class WorldMapHUDManager : MonoBehaviour
 				// Indexes the price list by the highest owned level, so the list must hold more
 				// than maxLevelOwned entries.
 				int maxLevelPrice = prices[maxLevelOwned];
-				int icecreams = CloudPlayerPrefs.Ptr().GetInt("icecreams", 500);
+				int icecreams = CloudPlayerPrefs.Ptr().GetInt("icecreams", CloudPlayerPrefs.DefaultIcecreams);
 
 				if (icecreams < maxLevelPrice)
 				{
