@@ -25,9 +25,6 @@ public class InfoPopup : MonoBehaviour
 		Vector3 target = Camera.main.transform.position;
 		target.z = transform.position.z;
 
-		Vector3 start = target;
-		start.y = 10;
-
 		EaseElasticOutAction action = new EaseElasticOutAction(new ActionMoveTo(gameObject, target, 1), 0.5f);
 		// Move into position
 		if (delay > 0.05f)

@@ -62,7 +62,6 @@ public class PauseMenu : MonoBehaviour {
 		
 		float iconPad = 1.5f;
 		float hPad = 2.6f;
-		float vPad = 3.5f;
 		// The buttons are built on the first open only and start 0.8 of the screen height below
 		// the camera so they can slide in; later opens re-enable them and put them back there.
 		if(nextButton == null){
@@ -115,7 +114,6 @@ public class PauseMenu : MonoBehaviour {
 		menuActions.Clear();
 		float iconPad = 1.5f;
 		float hPad = 2.6f;
-		float vPad = 3.5f;
 		ActionMoveTo nextButtonMove = new ActionMoveTo(nextButton,transform.position + new Vector3(hPad,-camSize.y*0.8f,2),0.2f);
 		EaseSineInAction nextButtonEase = new EaseSineInAction(nextButtonMove);
 		
@@ -147,7 +145,6 @@ public class PauseMenu : MonoBehaviour {
 		
 		float iconPad = 1.5f;
 		float hPad = 2.6f;
-		float vPad = 3.5f;
 		
 		// Target z comes from localPosition while x and y are in world space, which only agrees
 		// when the button has no parent.

@@ -27,8 +27,6 @@ public class Saw : BaseEnemy
 	{
 		mRect = new Rect(0, 0, 1, 0.8f);
 		
-		Vector3 ogPos = transform.position;
-		
 		// Each axis snaps to the surface in a different direction and rotates the sprite to match.
 		if( axis == SawAxis.TOP ) 
 		{

@@ -25,9 +25,6 @@ public class SoundMenu : MonoBehaviour {
         Vector3 pos = Camera.main.transform.position;
         pos.z = this.transform.position.z - 2;
 
-        Vector3 targetPos = pos;
-        targetPos.y = 10;
-
         EaseElasticOutAction a = new EaseElasticOutAction(
               new ActionMoveTo(this.gameObject, pos, 1), 0.5f);
 
